@@ -1,0 +1,2837 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+using System.Diagnostics;
+
+
+namespace EZGem300CS
+{
+	public class CEZGem300Lib : IDisposable
+	{
+		#region Constructor/Destructor & Member variables
+		private unsafe CEZGem300* m_pGem;
+
+		// Event
+		public event ON_EZGEM_EVENT OnEZGemEvent;
+		// Message
+		public event ON_EZGEM_MSG OnEZGemMsg;
+
+		// Flag is driver started
+		private Int32 m_bStarted;
+
+		// Allocated Handle
+		private System.IntPtr m_ipEvent;
+		// Allocated Handle
+		private System.IntPtr m_ipMsg;
+
+		// Event Handler pointer holder
+		private GCHandle m_hDelHandleForEvent;
+		// Message Handler pointer holder
+		private GCHandle m_hDelHandleForMsg;
+
+		#region M: Constructor - CEZGem300Lib()...
+		/// <summary>
+		/// Builds the native driver in two steps: raw memory first, then construction in place. If
+		/// construction throws, the raw block is freed and the exception is rethrown, so a failed
+		/// constructor never keeps native memory.
+		/// </summary>
+		public unsafe CEZGem300Lib()
+		{
+			CEZGem300* pGem = (CEZGem300*)Util.@new(1);
+			try{
+				// A null allocation leaves m_pGem null. Every wrapper below checks for null and
+				// returns an error code or does nothing instead of calling the driver.
+				m_pGem = (pGem != null) ? Util.EZ300Construct(pGem) : null;
+			}
+			catch{
+				Util.delete(pGem);
+				throw;
+			}
+			// Cleared here so Stop refuses to run until the driver has been marked started.
+			m_bStarted			= 0;
+
+			Util.EZ300Initialize(m_pGem, 1);
+		}
+		#endregion
+
+		#region M: DestructCEZGem300Lib()...
+		/// <summary>
+		/// Runs only from Dispose(true). The pinned handles for the event and message delegates are
+		/// freed first. Then the driver's event handler is reset before the object is deleted, and
+		/// m_pGem is set to null so a second Dispose skips the delete.
+		/// </summary>
+		private unsafe void DestructCEZGem300Lib()
+		{
+			// Free Handles
+			if (m_hDelHandleForEvent.IsAllocated)
+				m_hDelHandleForEvent.Free();
+			// The IsAllocated checks make this safe to reach after Stop, which has already freed
+			// both handles.
+			if (m_hDelHandleForMsg.IsAllocated)
+				m_hDelHandleForMsg.Free();
+
+			// Release Driver
+			if (m_pGem != null)
+			{
+				CEZGem300* pGem = m_pGem;
+				// The event handler is reset before the delete, while the object still exists.
+				Util.EZ300ResetEventHandler(pGem);
+				Util.delete(pGem);
+				// Setting this to null makes every later wrapper call return its null-object
+				// result instead of touching freed memory.
+				m_pGem		= null;
+			}
+		}
+		#endregion
+
+		#region M: InitializeComponent()...
+		private void InitializeComponent()
+		{
+		}
+		#endregion
+
+		#endregion
+
+		#region Events
+		// Callbacks
+		protected void raise_OnEZGemEvent(System.IntPtr value0, short value1, int value2)
+		{
+			// The delegate is copied to a local before the null check. If another thread
+			// unsubscribes between the check and the call, the call still uses a non-null
+			// delegate.
+			ON_EZGEM_EVENT eh;
+			eh = OnEZGemEvent;
+
+			if (eh != null)
+				eh(value0, value1, value2);
+		}
+
+		// 
+		protected void raise_OnEZGemMsg(System.IntPtr value0, int value1)
+		{
+			ON_EZGEM_MSG eh;
+			eh = OnEZGemMsg;
+
+			if (eh != null)
+				eh(value0, value1);
+		}
+
+		// OnFire
+		private void OnFireEvent(Int16 nEventId, Int32 lParam)
+		{
+			// Passes m_ipEvent as the sender rather than this object, so subscribers get the
+			// allocated handle.
+			System.IntPtr	pObject	= m_ipEvent;
+			ON_EZGEM_EVENT eh = OnEZGemEvent;
+			if (eh != null)
+				eh(pObject, nEventId, lParam);
+		}
+
+		/// <summary>
+		/// Same pattern as OnFireEvent, using m_ipMsg as the sender.
+		/// </summary>
+		private void OnFireMsg(Int32 lMsgId)
+		{
+			System.IntPtr	pObject	= m_ipMsg;
+			ON_EZGEM_MSG eh = OnEZGemMsg;
+			if (eh != null)
+				eh(pObject, lMsgId);
+		}
+		#endregion
+
+		#region Properties
+		//--------------------------------------------------------------------------
+		// Inteface
+		//--------------------------------------------------------------------------
+		//Get and Set Device ID
+		public unsafe Int16 DeviceID
+		{
+			// No null check. Using any of these properties after Dispose dereferences a null
+			// driver pointer.
+			get { return	Util.get_Device_ID(m_pGem);	}
+			set {			Util.set_Device_ID(m_pGem, value); }
+		}
+
+		// Port
+		public unsafe Int16 Port
+		{
+			get { return Util.get_Port_Number(m_pGem); }
+			set { Util.set_Port_Number(m_pGem, value); }
+		}
+		//Active or Passive Mode
+		public unsafe Int16 PassiveMode
+		{
+			get { return Util.get_Active_Passive_Mode(m_pGem); }
+			set { Util.set_Active_Passive_Mode(m_pGem, value); }
+		}
+		//Max Number of Retry
+		public unsafe Int16 RetryCount
+		{
+			get { return Util.get_Rety_Count(m_pGem); }
+			set { Util.set_Rety_Count(m_pGem, value); }
+		}
+		//Link Test Period
+		public unsafe Int16 LinkTestInterval
+		{
+			get { return Util.get_Link_Test_Interval(m_pGem); }
+			set { Util.set_Link_Test_Interval(m_pGem, value); }
+		}
+		//T3 Timeout
+		public unsafe Int16 T3
+		{
+			get { return Util.get_T3_Reply_Timeout(m_pGem); }
+			set { Util.set_T3_Reply_Timeout(m_pGem, value); }
+		}
+		//T5 Timeout
+		public unsafe Int16 T5
+		{
+			get { return Util.get_T5_Connect_Separation_Timeout(m_pGem); }
+			set { Util.set_T5_Connect_Separation_Timeout(m_pGem, value); }
+		}
+		//T6 Timeout
+		public unsafe Int16 T6
+		{
+			get { return Util.get_T6_Control_Transaction_Timeout(m_pGem); }
+			set { Util.set_T6_Control_Transaction_Timeout(m_pGem, value); }
+		}
+		//T7 Timeout
+		public unsafe Int16 T7
+		{
+			get { return Util.get_T7_Not_Select_Timeout(m_pGem); }
+			set { Util.set_T7_Not_Select_Timeout(m_pGem, value); }
+		}
+		//T8 Timeout
+		public unsafe Int16 T8
+		{
+			get { return Util.get_T8_Network_Character_Timeout(m_pGem); }
+			set { Util.set_T8_Network_Character_Timeout(m_pGem, value); }
+		}
+		//Communication Request
+		public unsafe Int16 CommRequest
+		{
+			get { return Util.get_Communication_Request(m_pGem); }
+			set { Util.set_Communication_Request(m_pGem, value); }
+		}
+		/// <summary>
+		/// Returns an empty string when there is no driver object or the conversion throws. A
+		/// caller cannot tell these cases apart from an empty address.
+		/// </summary>
+		public unsafe String GetIP()
+		{
+			try{
+    		if (m_pGem != null)
+				{
+					String	strGetIP = new String(Util.get_CeID_IP(m_pGem));
+					return strGetIP;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GeGetIP() : Exception=" + e.Message);
+				return "";
+			}
+			return "";
+		}
+		#endregion
+
+		#region Methods
+		//--------------------------------------------------------------------------
+		// Methods
+		//--------------------------------------------------------------------------
+		public unsafe Int32 Stop()
+		{
+			// Both guards return ERR_INVALID_OBJECT, so calling Stop twice or before starting
+			// gives the same code as a missing driver.
+			if (m_pGem == null)
+			{
+				return (int)EZ300_ERROR.ERR_INVALID_OBJECT;
+			}
+
+			if (m_bStarted == 0)
+			{
+				return (int)EZ300_ERROR.ERR_INVALID_OBJECT;
+			}
+
+			// Free Handles
+			m_hDelHandleForEvent.Free();
+			// The delegate handles are released and collected before the driver is stopped and
+			// m_bStarted is cleared.
+			m_hDelHandleForMsg.Free();
+
+			System.GC.Collect(); // need to do this to be sure the delegates are freed
+			m_bStarted = 0;
+			// The driver's stop result is returned as is.
+			return Util.EZ300Stop(m_pGem);
+		}
+
+		// Go to online remote
+		public unsafe void GoOnlineRemote()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300OnlineRemote(m_pGem);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GoOnlineRemote() : Exception=" + e.Message);
+			}
+		}
+		// Go to online local
+		public unsafe void GoOnlineLocal()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300OnlineLocal(m_pGem);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GoOnlineLocal() : Exception=" + e.Message);
+			}
+		}
+
+		//   Go offline
+		public unsafe void GoOffline()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300OffLine(m_pGem);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GoOffline() : Exception=" + e.Message);
+			}
+		}
+		// Send Event Report
+		public unsafe Int32 SendEventReport(Int32 CEID)
+		{
+			try{
+				if (m_pGem != null){
+					// Returns the driver's code directly. When there is no driver object the
+					// result is ERR_INVALID_OBJECT, and when the call throws it is ERR_EXCEPTION.
+					// The same convention holds for most Int32 wrappers below.
+					Int32 EZ300Error = Util.EZ300SendEventReport(m_pGem, CEID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("SendEventReport() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+
+		// Send Event Report
+		public unsafe Int32 SendEventReportEx(Int32 CEID, Int32 nTransactionID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendEventReportEx(m_pGem, CEID, (Int32) nTransactionID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("SendEventReportEx() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+
+		// Send Alarm Report
+		public unsafe Int32 SendAlarmReport(Int32 ALID, Int16 ALCD)
+		{
+			try{
+			if (m_pGem != null){
+				Int32 EZ300Error = Util.EZ300SendAlarmReport(m_pGem, ALID, ALCD);
+				return EZ300Error;
+				}
+				else{
+				return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("SendAlarmReport() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Send AlarmReport Extension Version
+		public unsafe Int32 SendAlarmReportEx(Int32 ALID, Int16 ALCD, Int16 nMode)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendAlarmReportEx(m_pGem, ALID, ALCD, nMode);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("SendAlarmReportEx() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+
+		// Set Stream & Function To DisabledAutoReply
+		public unsafe Int32 DisableAutoReply(Int16 nStream, Int16 nFunction)
+		{
+			try{
+				if (m_pGem != null){
+					// Unlike most wrappers, this returns 0 when there is no driver object or the
+					// call throws, the same value EnableAutoReply uses.
+					Int32 EZ300Error = Util.EZ300DisableAutoReply(m_pGem, nStream, nFunction);
+					return EZ300Error;
+				}
+				else{
+					return 0;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("DisableAutoReply() : Exception=" + e.Message);
+				return 0;
+			}
+		}
+
+		// Set Stream & Function To Enabled Auto Reply	
+		public unsafe Int32 EnableAutoReply(Int16 nStream, Int16 nFunction)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300EnableAutoReply(m_pGem, nStream, nFunction);
+					return EZ300Error;
+				}
+				else{
+					return 0;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("EnableAutoReply() : Exception=" + e.Message);
+				return 0;
+			}		
+
+		}
+
+		// Enable Spooling
+		public unsafe void EnableSpooling()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300EnableSpooling(m_pGem);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("EnableSpooling() : Exception=" + e.Message);
+			}
+		}
+
+		// Disable Spooling
+		public unsafe void DisableSpooling()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300DisableSpooling(m_pGem);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("DisableSpooling() : Exception=" + e.Message);
+			}
+		}
+		// Get Spooling Count
+		public unsafe Int32 GetSpoolCount()
+		{
+			try{
+				if (m_pGem != null){
+					// On a null driver the error code comes back through the same return value as
+					// the count, so callers must tell error codes from counts.
+					Int32 nSpoolCount = Util.EZ300GetSpoolCount(m_pGem);
+					return nSpoolCount;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GetSpoolCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Get Spooling Actal Count
+		public unsafe Int32 GetSpoolCountActual()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 nSpoolCount = Util.EZ300GetSpoolCountActual(m_pGem);
+					return nSpoolCount;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GetSpoolCountActual() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Set the number of max spool message
+		public unsafe void SetMaxSpoolCount(UInt32 nMaxSpoolCount)
+		{
+			try{
+				if (m_pGem != null)
+				{
+					// The cast to UInt32 is a no-op because the parameter is already UInt32.
+					Util.EZ300SetMaxSpoolCount(m_pGem, (UInt32) nMaxSpoolCount);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("SetmaxSpoolCount() : Exception=" + e.Message);
+			}
+		}
+		// Get the number of max spool message
+
+		public unsafe Int32 GetMaxSpoolCount()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Int32 nMaxSpoolCount = Util.EZ300GetMaxSpoolCount(m_pGem);
+					return nMaxSpoolCount;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GetMaxSpoolCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set the number of max spool transmit message
+		public unsafe void SetMaxSpoolTransmitCount(UInt32 nMaxSpoolTransmit)
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300SetMaxSpoolTransmitCount(m_pGem, (UInt32) nMaxSpoolTransmit);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("SetMaxSpoolTransmitCount() : Exception=" + e.Message);
+			}
+		}
+		// Get the number of max spool transmit message
+		public unsafe Int32 GetMaxSpoolTransmitCount()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Int32 nMaxSpoolTransmit = Util.EZ300GetMaxSpoolTransmitCount(m_pGem);
+					return nMaxSpoolTransmit;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("GetMaxspoolTransmitCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Enable Spool Overwrite
+		public unsafe void EnableSpoolOverwrite()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300EnableSpoolOverwrite(m_pGem);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("EnableSpoolOverwrite() : Exception=" + e.Message);
+			}
+		}
+
+		// Disable Spool Overwrite
+		public unsafe void DisableSpoolOverwrite()
+		{
+			try{
+				if (m_pGem != null)
+				{
+					Util.EZ300DisableSpoolOverwrite(m_pGem);
+				}
+			}
+			catch (Exception e){
+				Console.WriteLine("DisableSpoolOverwrite() : Exception=" + e.Message);
+			}
+		}
+
+		// Add the value of SVID as body of the Host
+		public unsafe Int32 AddStatusValueToMsg(Int32 lMsgId, Int32 SVID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddStatusValueToMsg(m_pGem, lMsgId, SVID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddStatusValueToMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set the type of Time Format
+		public unsafe Int32 SetTimeFormat(Int16 nTimeFormat)
+		{
+			try{
+				if (m_pGem != null){
+					// Returns 0 when there is no driver object or the call throws.
+					Int32 EZ300Error = Util.EZ300SetTimeFormat(m_pGem, nTimeFormat);
+					return EZ300Error;
+				}
+				else{
+					return 0;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetTimeFormat() : Exception=" + e.Message);
+				return 0;
+			}
+		}
+		// Send with acknowledge about remote command that host received
+		public unsafe Int32 ReplyRemoteCommand(Int32 lMsgId, Int32 HCACK)
+		{
+			try{
+				if (m_pGem != null){
+					// HCACK is narrowed to Int16 before it reaches the driver. Values outside
+					// -32768..32767 wrap.
+					Int32 EZ300Error = Util.EZ300ReplyRemoteCommand(m_pGem, lMsgId, (Int16) HCACK);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplyRemoteCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Reply about HostSetECID message
+		public unsafe Int32 ReplyHostSetECID(Int32 lMsgId, Int16 EAC)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ReplyHostSetECID(m_pGem, lMsgId, EAC);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplyHostSetECID() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Get Alarm Code
+		public unsafe Int32 GetAlarmCode(Int32 ALID)
+		{
+			try{
+				if (m_pGem != null){
+					// The alarm code and the error codes share one return value.
+					Int32 ALCD = Util.EZ300GetAlarmCode(m_pGem, ALID);
+					return ALCD;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetAlarmCode() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Get Alarm State
+		public unsafe Int32 GetAlarmState(Int32 ALID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetAlarmState(m_pGem, ALID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetAlarmState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Write EZGem status data
+		public unsafe Int32 WriteEZGemStatus()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300WriteEZGemStatus(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("WriteEZGemStatus() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get Report value from RPTID
+		public unsafe Int32 GetReport(
+			Int32 RPTID, // Report ID
+			Int32[] VID)  // Array of Variable ID(VID)
+		{
+			try{
+				if (m_pGem != null){
+					// The scratch buffer is 1020 bytes, which holds 255 ints (1020 / 4). The
+					// driver's return value says how many of them are copied into VID.
+					int* pArray = (int*)Marshal.AllocHGlobal(1020);
+		
+					int nSize = Util.EZ300GetReport(m_pGem, RPTID, pArray);
+
+					for(int i = 0;i < nSize;  i++) {
+						// VID must have at least nSize elements. The index is not checked against
+						// VID.Length, so a shorter array throws and the method returns
+						// ERR_EXCEPTION.
+						VID[i] = *(pArray + i);
+					}
+					// The buffer is freed only on the normal path. An exception before this line
+					// skips the free.
+					Marshal.FreeHGlobal((IntPtr)pArray); pArray = null;
+					return nSize;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetReport() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get Report value from CEID
+		public unsafe Int32 GetEventReport(
+			Int32 CEID, // Custom Event ID
+			Int32[] RPTID)  // Report ID
+		{
+			try{
+				if (m_pGem != null){
+					// Same 255-int (1020-byte) scratch buffer as GetReport.
+					int* pArray = (int*)Marshal.AllocHGlobal(1020);
+
+					int nSize = Util.EZ300GetEventReport(m_pGem, CEID, pArray);
+
+					for(int i = 0;i < nSize;  i++) {
+						// RPTID must hold at least nSize elements.
+						RPTID[i] = *(pArray + i);
+					}
+					Marshal.FreeHGlobal((IntPtr)pArray); pArray = null;
+					return nSize;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetEventReport() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		//--------------------------------------------------------------------------
+		// Functions for assembling/disassembling Messages
+		//--------------------------------------------------------------------------
+
+		// Let EZ300 know what SECS message should be sent.
+		// It will return message ID to identify the message later.
+		public unsafe Int32 CreateMsg(Int16 nStream, Int16 nFunction, Int16 nWbit)
+		{
+			try{
+				if (m_pGem != null){
+					// On success the value is the new message ID used by every later Add, Send,
+					// Close and Abort call. Otherwise it is an error code.
+					Int32 EZ300Error = Util.EZ300CreateMsg(m_pGem, nStream, nFunction, nWbit);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreateMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Use CreateEmptyMsg method when sending S1F0 message to the host
+		public unsafe Int32 CreateEmptyMsg()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CreateEmptyMsg(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreateEmptyMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Create Reply message
+		public unsafe Int32 CreateReplyMsg(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CreateReplyMsg(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreateReplyMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+
+		// Open list item when sending a message that contains L (list)
+		public unsafe Int32 OpenListItem(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					// OpenListItem and CloseListItem are meant to bracket the items added between
+					// them for the same lMsgId.
+					Int32 EZ300Error = Util.EZ300OpenListItem(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("OpenListItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Close list item
+		public unsafe Int32 CloseListItem(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CloseListItem(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CloseListItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Send message
+		public unsafe Int32 SendMsg(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendMsg(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SendMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Send message extension version
+		public unsafe Int32 SendMsgEx(Int32 lMsgId, Int32 nTransactionID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendMsgEx(m_pGem, lMsgId, nTransactionID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SendMsgEx() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Close message
+		public unsafe Int32 CloseMsg(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CloseMsg(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CloseMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+
+		// Roll Back what you have put so far
+		public unsafe Int32 AbortMsg(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AbortMsg(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AbortMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+
+		// ***** Report Received
+		public unsafe Int32 GetBinaryItem(Int32 lMsgId, Byte[] pnValue)
+		{
+			byte *BinaryBuff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					// Reading an item takes two steps. First the format is checked. For a list,
+					// the format and count of its first sub item are used instead. Any other
+					// format returns ERR_INVALID_FORMAT before anything is read.
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_BINARY){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+						} else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_BINARY){
+							// If a list holds a sub item of another format, Count stays 0. The
+							// method then goes on with a zero-byte buffer and lets the driver's
+							// return value set how many bytes are copied.
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+
+					// Refuses a caller array smaller than the item. For example, a 4-byte array
+					// against an 8-element binary item gives ERR_BUFFERSIZE.
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+
+					BinaryBuff	= (byte*)Marshal.AllocHGlobal(Count);
+					// Count is replaced by what the driver reports, and that value decides how
+					// many bytes are copied back.
+					Count = Util.EZ300GetBinaryItem(m_pGem, lMsgId, BinaryBuff);
+
+					for(int i = 0; i < Count; i++){
+						pnValue[i] = *(BinaryBuff + i);
+					}
+					Marshal.FreeHGlobal((IntPtr)BinaryBuff); BinaryBuff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetBinaryItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		public unsafe Int32 GetBoolItem(Int32 lMsgId, bool[] pnValue)
+		{
+			Byte *BoolBuff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_BOOLEAN){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_BOOLEAN){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					BoolBuff	= (byte*)Marshal.AllocHGlobal(Count);
+					Count = Util.EZ300GetBoolItem(m_pGem, lMsgId, BoolBuff);
+
+					for(int i = 0;i < Count;i++){
+						// Any non-zero driver byte maps to true, and only 0 maps to false.
+						if(*(BoolBuff + i) == 0){
+							pnValue[i] = false;
+						}
+						else{
+							pnValue[i] = true;
+						}
+					}
+					Marshal.FreeHGlobal((IntPtr)BoolBuff); BoolBuff = null;					
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetBoolItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+		public unsafe Int32 GetI1Item(Int32 lMsgId, SByte[] pnValue)
+		{
+			SByte *Buff;
+			Int32 Count;
+
+			try{
+
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_I1){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_I1){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					Buff	= (sbyte*)Marshal.AllocHGlobal(Count);
+					Count = Util.EZ300GetI1Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++){
+						pnValue[i] = *(Buff + i);
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetI1Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		public unsafe Int32 GetU1Item(Int32 lMsgId, Byte[] pnValue)
+		{
+			byte *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_U1){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if(format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_U1){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					Buff	= (byte*)Marshal.AllocHGlobal(Count);
+					Count = Util.EZ300GetU1Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0; i < Count; i++){
+						pnValue[i] = *(Buff + i);
+					}
+
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetU1Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		public unsafe Int32 GetI2Item(Int32 lMsgId, Int16[] pnValue)
+		{
+			Int16 *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_I2){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_I2){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					// Two bytes per I2 element, so 5 items need 10 bytes.
+					Buff	= (short*)Marshal.AllocHGlobal(Count*2);
+					Count = Util.EZ300GetI2Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++){
+						pnValue[i] = *(Buff + i);
+					}
+
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetI2Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		public unsafe Int32 GetU2Item(Int32 lMsgId, UInt16[] pnValue)
+		{
+			UInt16 *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_U2){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					} else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_U2){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+							}
+						}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					Buff	= (ushort*)Marshal.AllocHGlobal(Count*2);
+					Count = Util.EZ300GetU2Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++){
+						pnValue[i] = *(Buff + i);
+					}
+					
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetU2Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		public unsafe Int32 GetI4Item(Int32 lMsgId, Int32[] pnValue)
+		{
+			Int32 *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_I4){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					} else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_I4){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					// Four bytes per I4 element, so 3 items need 12 bytes. U4 and F4 use the same
+					// size.
+					Buff	= (int*)Marshal.AllocHGlobal(Count*4);
+					Count = Util.EZ300GetI4Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++) {
+						pnValue[i] = *(Buff + i);
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetI4Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		public unsafe Int32 GetU4Item(Int32 lMsgId, UInt32[] pnValue)
+		{
+			UInt32 *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_U4){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					} else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_U4){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					Buff	= (uint*)Marshal.AllocHGlobal(Count*4);
+					Count = Util.EZ300GetU4Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++){
+						pnValue[i] = (UInt32) (*(Buff + i));
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetU4Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		public unsafe Int32 GetI8Item(Int32 lMsgId, Int64[] pnValue)
+		{
+			Int64 *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_I8){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_I8){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					// Eight bytes per I8 element, so 2 items need 16 bytes. U8 and F8 use the same
+					// size.
+					Buff	= (long*)Marshal.AllocHGlobal(Count*8);
+					Count = Util.EZ300GetI8Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++)  {
+						pnValue[i] = *(Buff + i);
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetI8Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+		public unsafe Int32 GetU8Item(Int32 lMsgId, UInt64[] pnValue)
+		{
+			UInt64 *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_U8){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_U8){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					Buff	= (ulong*)Marshal.AllocHGlobal(Count*8);
+					Count = Util.EZ300GetU8Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++) {
+						pnValue[i] = (UInt64) (*(Buff + i));
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetU8Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		public unsafe Int32 GetF4Item(Int32 lMsgId, Single[] pnValue)
+		{
+			float *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_F4){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_F4){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					Buff	= (float*)Marshal.AllocHGlobal(Count*4);
+					Count = Util.EZ300GetF4Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++) {
+						pnValue[i] = (Single)(*(Buff + i));
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetF4Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+
+		public unsafe Int32 GetF8Item(Int32 lMsgId, Double[] pnValue)
+		{
+			double *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_F8){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_F8){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (pnValue.Length < Count){
+						return (Int32) EZ300_ERROR.ERR_BUFFERSIZE;
+					}
+					Buff	= (double*)Marshal.AllocHGlobal(Count*8);
+					Count = Util.EZ300GetF8Item(m_pGem, lMsgId, Buff);
+
+					for(int i = 0;i < Count;i++) {
+						pnValue[i] = (Double)(*(Buff + i));
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetF8Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		public unsafe Int32 SetMsgHead(Int32 lMsgId, Byte[] pnHeader)
+		{
+			Byte *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					// The whole header array is copied. The driver call is given no length, so the
+					// header size is fixed by the driver.
+					Size	= pnHeader.Length;
+					Buff	= (byte *)Marshal.AllocHGlobal(Size);
+					for(int i = 0; i < Size; i++){
+						*(Buff + i) = pnHeader[i];
+					}
+					Int32 EZ300Error = Util.EZ300SetMsgHead(m_pGem, lMsgId, Buff);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetMsgHead() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		public unsafe Int32 SetMsgBody(Int32 lMsgId, Byte[] pnMsg, Int32 nSize)
+		{
+			Byte *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnMsg.Length;
+					// nSize is clamped to the array length. For example, a 10-byte array with
+					// nSize 16 sends 10 bytes.
+					if (nSize > Size){
+						nSize = Size;
+					}
+					Buff	= (byte *)Marshal.AllocHGlobal(nSize);
+					for(int i = 0;i < nSize; i++){
+						*(Buff + i) = pnMsg[i];
+					}
+					Int32 EZ300Error = Util.EZ300SetMsgBody(m_pGem, lMsgId, Buff, nSize);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetMsgBody() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		public unsafe Int32 GetMsgHead(Int32 lMsgId, Byte[] pnHeadBuff)
+		{
+			Byte *pTempBuff;
+
+			Int32 lSize;
+			Int32 lCnt;
+
+			try{
+				if (m_pGem != null){
+					// The scratch buffer is sized from the caller's array. The header call passes
+					// no capacity, so the array must be at least as large as the header the driver
+					// writes.
+					pTempBuff = (byte *)Marshal.AllocHGlobal(pnHeadBuff.Length);
+					lSize = Util.EZ300GetMsgHead(m_pGem, lMsgId, pTempBuff);
+
+					for (lCnt = 0; lCnt < lSize; lCnt++) {
+						pnHeadBuff[lCnt] = *(pTempBuff + lCnt);
+					}
+					Marshal.FreeHGlobal((IntPtr)pTempBuff); pTempBuff = null;
+					return lSize;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetMsgHead() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		public unsafe Int32 GetMsgBody(Int32 lMsgId, Byte[] pnMsgBuff)
+		{
+			Byte *pTempBuff;
+			Int32 lSize;
+			Int32 lCnt;
+
+			try{
+				if (m_pGem != null){
+					pTempBuff = (byte *)Marshal.AllocHGlobal(pnMsgBuff.Length);
+					// The capacity is passed to the driver, which returns the number of bytes
+					// actually written. Only those bytes are copied back.
+					lSize = Util.EZ300GetMsgBody(m_pGem, lMsgId, pTempBuff, pnMsgBuff.Length);
+
+					for (lCnt = 0; lCnt < lSize; lCnt++) {
+						pnMsgBuff[lCnt] = *(pTempBuff + lCnt);
+					}
+					Marshal.FreeHGlobal((IntPtr)pTempBuff); pTempBuff = null;
+					return lSize;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetMsgBody() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+
+			}
+		}
+
+		// Setting value about check message format
+		public unsafe void SetFormatCheck(Int16 bEnabled)
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300SetFormatCheck(m_pGem, (short) bEnabled);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetFormatCheck() : Exception=" + e.Message);
+			}
+		}
+		// Setting value about check message format
+		public unsafe void SetFormatCheck([MarshalAs(UnmanagedType.U1)] bool bFormatCheck)
+		{
+			try{
+				if (m_pGem != null){
+					// Maps the bool to 1 or 0 for the Int16 overload's native call.
+					Util.EZ300SetFormatCheck(m_pGem, (short) (bFormatCheck ? 1 : 0));  // FALSE or TRUE
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetFormatCheck() : Exception=" + e.Message);
+			}
+		}
+
+		// Add L-type item with the number of sub items
+		public unsafe Int32 AddListItem(Int32 lMsgId, Int32 lSubItemCount)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddListItem(m_pGem, lMsgId, lSubItemCount);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddListItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add a B-type of the message
+		public unsafe Int32 AddBinaryItem(Int32 lMsgId, Byte[] pnValue)
+		{
+			Byte *Buff;
+			UInt32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= (UInt32) pnValue.Length;
+					// Size is held as UInt32 and cast back to Int32 for both the allocation and
+					// the driver call.
+					Buff	= (byte *)Marshal.AllocHGlobal((Int32)Size);
+					for(UInt32 i = 0; i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddBinaryItem(m_pGem, lMsgId, Buff, (Int32) Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddBinaryItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}		
+
+		}
+		
+		// Add bool item
+		public unsafe Int32 AddBoolItem(Int32 lMsgId, bool[] pnValue)
+		{
+			Byte *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (byte *)Marshal.AllocHGlobal(Size);
+					for(int i = 0;i < Size; i++){
+						*(byte *)(Buff + i) = (byte) (pnValue[i] ? 1 : 0);
+					}
+					Int32 EZ300Error = Util.EZ300AddBoolItem(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddBoolItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}		
+
+
+		}
+		// Add I1 item
+		public unsafe Int32 AddI1Item(Int32 lMsgId, SByte[] pnValue)
+		{
+			SByte *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (sbyte*)Marshal.AllocHGlobal(Size);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddI1Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddI1Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+		// Add U1 item
+		public unsafe Int32 AddU1Item(Int32 lMsgId, Byte[] pnValue)
+		{
+			byte *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (byte *)Marshal.AllocHGlobal(Size);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddU1Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddU1Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add I2 Item
+		public unsafe Int32 AddI2Item(Int32 lMsgId, Int16[] pnValue)
+		{
+			Int16 *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					// Two bytes per element, so 4 values give an 8-byte buffer and a count of 4.
+					// The driver takes an element count, not a byte count.
+					Buff	= (short*)Marshal.AllocHGlobal(Size*2);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddI2Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddI2Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+		// Add U2 item
+		public unsafe Int32 AddU2Item(Int32 lMsgId, UInt16[] pnValue)
+		{
+			UInt16 *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (ushort*)Marshal.AllocHGlobal(Size*2);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddU2Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddU2Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+		// Add I4 item
+		public unsafe Int32 AddI4Item(Int32 lMsgId, Int32[] pnValue)
+		{
+			Int32 *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					// Four bytes per element, with the element count passed to the driver.
+					Buff	= (int*)Marshal.AllocHGlobal(Size*4);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddI4Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddI4Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+		// Add U4 item
+		public unsafe Int32 AddU4Item(Int32 lMsgId, UInt32[] pnValue)
+		{
+			UInt32 *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (uint*)Marshal.AllocHGlobal(Size*4);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = (UInt32) pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddU4Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddU4Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+
+		}
+		// Add I8 item
+		public unsafe Int32 AddI8Item(Int32 lMsgId, Int64[] pnValue)
+		{
+			Int64 *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					// Eight bytes per element, with the element count passed to the driver.
+					Buff	= (long*)Marshal.AllocHGlobal(Size*8);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddI8Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;					
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddI8Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add U8 item
+		public unsafe Int32 AddU8Item(Int32 lMsgId, UInt64[] pnValue)
+		{
+			UInt64 *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (ulong*)Marshal.AllocHGlobal(Size*8);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = (UInt64) pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddU8Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddU8Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add F4 item
+		public unsafe Int32 AddF4Item(Int32 lMsgId, Single[] pnValue)
+		{
+			Single *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (float*)Marshal.AllocHGlobal(Size*4);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddF4Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddF4Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+			
+		}
+		// Add F8 item
+		public unsafe Int32 AddF8Item(Int32 lMsgId, Double[] pnValue)
+		{
+			double *Buff;
+			Int32 Size;
+
+			try{
+				if (m_pGem != null){
+					Size	= pnValue.Length;
+					Buff	= (double*)Marshal.AllocHGlobal(Size*8);
+					for(int i = 0;i < Size; i++){
+						*(Buff + i) = pnValue[i];
+					}
+					Int32 EZ300Error = Util.EZ300AddF8Item(m_pGem, lMsgId, Buff, Size);
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddF8Item() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Enable Saving in Log file
+		public unsafe void EnableLog()
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300EnableLog(m_pGem);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("EnableLog() : Exception=" + e.Message);
+			}
+		}
+		// Disable Saving in Log file
+		public unsafe void DisableLog()
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300DisableLog(m_pGem);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DisableLog() : Exception=" + e.Message);
+			}		
+		}
+
+		// Enable Error Message
+		public unsafe void EnableErrorMessage()
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300EnableErrorMessage(m_pGem);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("EnableErrorMessage() : Exception=" + e.Message);
+			}
+		}
+		// Disable Error Message
+		public unsafe void DisableErrorMessage()
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300DisableErrorMessage(m_pGem);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DisableErrorMessage() : Exception=" + e.Message);
+			}
+		}
+		// Disable saving in Log file by Secs Stream and Function
+		public unsafe void SkipLog(Int16 nStream, Int16 nFunction)
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300SkipLog(m_pGem, nStream, nFunction);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SkipLog() : Exception=" + e.Message);
+			}
+		}
+		// Enalbe saving in Log file by Secs Stream and Function
+		public unsafe void SkipLogReset(Int16 nStream, Int16 nFunction)
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300SkipLogReset(m_pGem, nStream, nFunction);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SkipLogReset() : Exception=" + e.Message);
+			}
+		}
+		// Get driver runtime state
+		public unsafe Int32 GetRuntimeState()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetRuntimeState(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetRuntimeState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		// Check if open list item
+		public unsafe Int32 GetListItemOpen(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetListItemOpen(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetListItemOpen() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}
+		}
+		// Close list item
+		public unsafe Int32 GetListItemClose(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetListItemClose(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetListItemClose() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}			
+		}
+		// Get List Item
+		public unsafe Int32 GetListItem(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetListItem(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetListItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}			
+		}
+
+		// Get message format that now this driver received
+		public unsafe Int32 GetNextItemFormat(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetNextItemFormat() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}				
+		}
+		// Get message format that now this driver received in list item 
+		public unsafe Int32 GetSubItemFormat(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubItemFormat() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}
+		}
+		// Get the number of message format that now this driver received
+		public unsafe Int32 GetNextItemCount(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetNextItemCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}						
+		}
+		// Get the number of message format that now this driver received in list item 
+		public unsafe Int32 GetSubItemCount(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubItemCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}									
+		}
+		// Setting log file retention
+		public unsafe void SetLogRetention(Int16 nDays)
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300SetLogRetention(m_pGem, nDays);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetLogRetention() : Exception=" + e.Message);
+			}
+		}
+		// Get log file retention
+		public unsafe Int32 GetLogRetention()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetLogRetention(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetLogRetention() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}			
+		}
+		// Get the value set with check message format
+		public unsafe Int32 GetFormatCheck()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetFormatCheck(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetFormatCheck() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;	
+			}			
+		}
+		// Set the max size of log file
+		public unsafe void SetMaxLogFileSize(Int16 nMegaByte)
+		{
+			try{
+				if (m_pGem != null){
+					Util.EZ300SetMaxLogFileSize(m_pGem, nMegaByte);
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetMaxLogFileSize() : Exception=" + e.Message);
+			}
+		}
+		// Set delete time to log file
+		public unsafe Int32 SetLogDelTime(Int32 nDelTime)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetLogDelTime(m_pGem, nDelTime);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetLogDelTime() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get the size of the message queue
+		public unsafe Int32 GetMsgQueSize()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetMsgQueSize(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetMsgQueSize() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get SysByte
+		public unsafe Double GetSysByte(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					// The result is a Double, so error codes come back converted to doubles, for
+					// example ERR_INVALID_OBJECT as its numeric value.
+					Double EZ300Error = Util.EZ300GetSysByte(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSysByte() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get SysByte with primary msg
+		public unsafe Double GetSysByteEx(Int32 nTransactionID)
+		{
+			try{
+				if (m_pGem != null){
+					// Same Double return as GetSysByte, keyed by transaction ID rather than by
+					// message ID.
+					Double EZ300Error = Util.EZ300GetSysByteEx(m_pGem, nTransactionID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSysByteEx() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Reset message received
+		public unsafe Int32 ResetMsgReceived(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ResetMsgReceived(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ResetMsgReceived() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Send S9F3 message
+		public unsafe Int32 SendS9F3(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendS9F3(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SendS9F3() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Send S9F5 message
+		public unsafe Int32 SendS9F5(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendS9F5(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SendS9F5() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Send S9F7 message
+		public unsafe Int32 SendS9F7(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendS9F7(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SendS9F7() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Send S9F11 message
+		public unsafe Int32 SendS9F11(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SendS9F11(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SendS9F11() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set transfer state with port ID
+		public unsafe Int32 SetTransferState(Int32 nPortID, Int32 nTransferState)
+		{
+			try{
+				if (m_pGem != null){
+					// State values go to the driver unchecked. The load-port setters below follow
+					// the same pattern.
+					Int32 EZ300Error = Util.EZ300SetTransferState(m_pGem, nPortID, nTransferState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetTransferState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+		// Set carrier arrived at port
+		public unsafe Int32 SetCarrierArrived(Int32 nPortID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetCarrierArrived(m_pGem, nPortID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetCarrierArrived() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}		
+		}
+		// Set carrier removed from port
+		public unsafe Int32 SetCarrierRemoved(Int32 nPortID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetCarrierRemoved(m_pGem, nPortID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetCarrierRemoved() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+		// Set door state
+		public unsafe Int32 SetDoorState(Int32 nPortID, Int32 nState)
+		{
+				try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetDoorState(m_pGem, nPortID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetDoorState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+		// Set dock state
+		public unsafe Int32 SetDockState(Int32 nPortID, Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetDockState(m_pGem, nPortID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetDockState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}						
+		}
+		// Set Clamp state
+		public unsafe Int32 SetClampState(Int32 nPortID, Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetClampState(m_pGem, nPortID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetClampState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}						
+		}
+		// Set LoadPort access mode
+		public unsafe Int32 SetLoadPortAccessMode(Int32 nPortID, Int32 nMode)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetLoadPortAccessMode(m_pGem, nPortID, nMode);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetLoadPortAccessMode() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+		// Reply CarrierAction message to the host
+		public unsafe Int32 ReplyCarrierAction(Int32 lMsgId, Int32 CAACK)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ReplyCarrierAction(m_pGem, lMsgId, CAACK);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplyCarrierAction() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}						
+		}
+		// Delete All carrier that exists now
+		public unsafe Int32 DeleteAllCarrier()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeleteAllCarrier(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeleteAllCarrier() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}			
+		}
+		// Get ProcessJob count that host sent EZ300 driver
+		public unsafe Int32 GetHostSetPrJobCount(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetHostSetPrJobCount(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetprJobCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}						
+		}
+		// Reply to host when Host sent this driver SetPrJob
+		public unsafe Int32 ReplyHostSetPrJob(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ReplyHostSetPrJob(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplyHostSetPrJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}										
+		}
+		// Reply to host when Host sent this driver PrJobCommand
+		public unsafe Int32 ReplyPrJobCommand(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ReplyPrJobCommand(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplyPrJobCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}												
+		}
+		// Get Process job count
+		public unsafe Int32 GetPrJobCount()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetPrJobCount(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}															
+		}
+		// Get Process job space
+		public unsafe Int32 GetPrJobSpace()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetPrJobSpace(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetprJobSpace() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}																		
+		}
+		// Delete All process job that exists now
+		public unsafe Int32 DeleteAllPrJob()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeleteAllPrJob(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeleteAllPrJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get control job count
+		public unsafe Int32 GetCtrlJobCount()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetCtrlJobCount(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJobCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get control job space
+		public unsafe Int32 GetCtrlJobSpace()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetCtrlJobSpace(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJobSpace() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Replying to host for CMSJobCreate
+		public unsafe Int32 ReplyCtrlJob(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ReplyCtrlJob(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplyCtrlJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Reply to host ctrljob command
+		public unsafe Int32 ReplyCtrlJobCommand(Int32 lMsgId)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ReplyCtrlJobCommand(m_pGem, lMsgId);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplyCtrlJobCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Delete all control job that exists now
+		public unsafe Int32 DeleteAllCtrlJob()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeleteAllCtrlJob(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeleteAllCtrlJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get the number of substrate location
+		public unsafe Int32 GetSubstLocCount()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetSubstLocCount(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstLocCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get the number of substrate batch location
+		public unsafe Int32 GetSubstBatchLocCount()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetSubstBatchLocCount(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstBatchLocCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get substrate count
+		public unsafe Int32 GetSubstrateCount()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetSubstrateCount(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstrateCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Delete all substrate that exists now
+		public unsafe Int32 DeleteAllSubstrate()
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeleteAllSubstrate(m_pGem);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeleteAllSubstrate() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
+		#endregion
+
+		// ----------------------------------------------------------------------------------
+		#region M: Dispose(CE)...
+		// Releases the native driver when called with true.
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool t){
+			// Native memory is released only when t is true. A false argument does nothing.
+			if (t){
+				DestructCEZGem300Lib();
+			}
+		}
+		#endregion
+
+		#region M: public void Dispose(C2)...
+		// Next a public Dispose() method so this class effectively implements 
+		// IDisposeable - this means that clients have the possibility of
+		// calling it directly to free resources early.
+		public void Dispose() {
+			// We call our implementation directly so pass true for true implementation
+			// semantics - it sets m_pGem to null in the destructor so we don't
+			// clobber entries later or have double deletion
+			Dispose(true); 
+		
+			// This is new .Net idiom used in working with Disposable items. Effectively
+			// it tells .NET that no further destructor calls are needed.
+			GC.SuppressFinalize(this);		
+		}
+		#endregion
+	}
+}
