@@ -28,6 +28,11 @@ namespace EZGem300CS
 		private GCHandle m_hDelHandleForEvent;
 		// Message Handler pointer holder
 		private GCHandle m_hDelHandleForMsg;
+		// Delegates handed to the driver (kept alive while it may call them)
+		private EZ_EVENT_PROC m_fnEvent;
+		private EZ_MSG_PROC m_fnMsg;
+		// Size of every out string buffer (EZ_BUF)
+		private const Int32 EZ_BUF = 4096;
 
 		#region M: Constructor - CEZGem300Lib()...
 		/// <summary>
@@ -237,6 +242,42 @@ namespace EZGem300CS
 		//--------------------------------------------------------------------------
 		// Methods
 		//--------------------------------------------------------------------------
+		// Start driver: hands the callbacks over, 0 when started
+		public unsafe Int32 Start()
+		{
+			try{
+				if (m_pGem != null){
+					if (m_bStarted != 0){
+						return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+					}
+					m_fnEvent = new EZ_EVENT_PROC(OnFireEvent);
+					m_fnMsg = new EZ_MSG_PROC(OnFireMsg);
+					m_hDelHandleForEvent = GCHandle.Alloc(m_fnEvent);
+					m_hDelHandleForMsg = GCHandle.Alloc(m_fnMsg);
+					m_ipEvent = GCHandle.ToIntPtr(m_hDelHandleForEvent);
+					m_ipMsg = GCHandle.ToIntPtr(m_hDelHandleForMsg);
+					Util.EZ300SetEventHandler(m_pGem, Marshal.GetFunctionPointerForDelegate(m_fnEvent), Marshal.GetFunctionPointerForDelegate(m_fnMsg));
+					m_bStarted = 1;
+					Int32 EZ300Error = Util.EZ300Start(m_pGem);
+					if (EZ300Error != 0){
+						// Not started: a later Start can retry
+						Util.EZ300ResetEventHandler(m_pGem);
+						m_hDelHandleForEvent.Free();
+						m_hDelHandleForMsg.Free();
+						m_bStarted = 0;
+					}
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("Start() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+
 		public unsafe Int32 Stop()
 		{
 			// Both guards return ERR_INVALID_OBJECT, so calling Stop twice or before starting
@@ -2804,6 +2845,1593 @@ namespace EZGem300CS
 			}
 		}
 
+		//--------------------------------------------------------------------------
+		// GEM
+		//--------------------------------------------------------------------------
+		// Get next event from the driver's queue (<0 when empty)
+		public unsafe Int32 GetNextEvent(ref Int16 nEventId, ref Int32 lParam)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetNextEvent(m_pGem, ref nEventId, ref lParam);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetNextEvent() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get stream, function, wait bit and system bytes of a message
+		public unsafe Int32 GetMsgInfo(Int32 lMsgId, ref Int16 nStream, ref Int16 nFunction, ref Int16 nWbit, ref Int32 lSysByte)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetMsgInfo(m_pGem, lMsgId, ref nStream, ref nFunction, ref nWbit, ref lSysByte);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetMsgInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add ASCII item
+		public unsafe Int32 AddAsciiItem(Int32 lMsgId, String strValue, Int32 nLen)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddAsciiItem(m_pGem, lMsgId, strValue, nLen);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddAsciiItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get ASCII item
+		public unsafe Int32 GetAsciiItem(Int32 lMsgId, ref String strValue)
+		{
+			sbyte *Buff;
+			Int32 Count;
+
+			try{
+				if (m_pGem != null){
+					Count = 0;
+					ITEMTYPE format = (ITEMTYPE) Util.EZ300GetNextItemFormat(m_pGem, lMsgId);
+					if (format == ITEMTYPE.ITEM_FORMAT_ASCII){
+						Count = Util.EZ300GetNextItemCount(m_pGem, lMsgId);
+					}
+					else if (format == ITEMTYPE.ITEM_FORMAT_LIST){
+						format = (ITEMTYPE) Util.EZ300GetSubItemFormat(m_pGem, lMsgId);
+						if (format == ITEMTYPE.ITEM_FORMAT_ASCII){
+							Count = Util.EZ300GetSubItemCount(m_pGem, lMsgId);
+						}
+					}
+					else{
+						return (Int32) EZ300_ERROR.ERR_INVALID_FORMAT;
+					}
+					if (Count < 0){
+						return Count;
+					}
+					Buff	= (sbyte*)Marshal.AllocHGlobal(Count + 1);
+					Count = Util.EZ300GetAsciiItem(m_pGem, lMsgId, Buff);
+					if (Count >= 0){
+						strValue = new String(Buff, 0, Count);
+					}
+					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
+					return Count;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetAsciiItem() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set log file path
+		public unsafe Int32 SetLogFile(String strPath)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetLogFile(m_pGem, strPath);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetLogFile() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get log file in use
+		public unsafe Int32 GetCurLogFile(ref String strPath)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetCurLogFile(m_pGem, pBuf0);
+					strPath = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCurLogFile() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set model name (MDLN)
+		public unsafe Int32 SetModelName(String strModel)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetModelName(m_pGem, strModel);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetModelName() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set software revision (SOFTREV)
+		public unsafe Int32 SetSoftRev(String strSoftRev)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSoftRev(m_pGem, strSoftRev);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSoftRev() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add collection event
+		public unsafe Int32 AddCEID(Int32 CEID, String strName, String strDesc)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddCEID(m_pGem, CEID, strName, strDesc);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddCEID() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add status variable
+		public unsafe Int32 AddSVID(Int32 SVID, String strName, String strFormat, String strUnit)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddSVID(m_pGem, SVID, strName, strFormat, strUnit);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddSVID() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add equipment constant
+		public unsafe Int32 AddECID(Int32 ECID, String strName, String strUnit, String strFormat)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddECID(m_pGem, ECID, strName, strUnit, strFormat);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddECID() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add alarm
+		public unsafe Int32 AddALID(Int32 ALID, String strText, String strCode)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddALID(m_pGem, ALID, strText, strCode);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddALID() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add remote command
+		public unsafe Int32 AddRemoteCommand(String strRCmd)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddRemoteCommand(m_pGem, strRCmd);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddRemoteCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set status variable value
+		public unsafe Int32 SetSVIDValue(Int32 SVID, String strValue)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSVIDValue(m_pGem, SVID, strValue);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSVIDValue() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set equipment constant value
+		public unsafe Int32 SetECValue(Int32 ECID, String strValue)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetECValue(m_pGem, ECID, strValue);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetECValue() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set equipment constant range
+		public unsafe Int32 SetECRange(Int32 ECID, String strMin, String strMax)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetECRange(m_pGem, ECID, strMin, strMax);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetECRange() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get remote command of S2F41 (returns parameter count)
+		public unsafe Int32 GetRemoteCommand(Int32 lMsgId, ref String strRCmd)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetRemoteCommand(m_pGem, lMsgId, pBuf0);
+					strRCmd = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetRemoteCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get alarm text ("" on failure)
+		public unsafe String GetAlarmText(Int32 ALID)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetAlarmText(m_pGem, ALID, pBuf0);
+					String strText = FreeBuf(pBuf0);
+					return (EZ300Error < 0) ? "" : strText;
+				}
+				else{
+					return "";
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetAlarmText() : Exception=" + e.Message);
+				return "";
+			}
+		}
+		// Get remote command parameter
+		public unsafe Int32 GetRemoteCommandParam(Int32 lMsgId, Int32 nIndex, ref String strName, ref String strValue, ref Int32 nFormat)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetRemoteCommandParam(m_pGem, lMsgId, nIndex, pBuf0, pBuf1, ref nFormat);
+					strName = FreeBuf(pBuf0); strValue = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetRemoteCommandParam() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get next ECID/value pair of S2F15 (<0 at the end)
+		public unsafe Int32 GetHostSetECID(Int32 lMsgId, ref Int32 ECID, ref String strValue)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetHostSetECID(m_pGem, lMsgId, ref ECID, pBuf0);
+					strValue = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetECID() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get next line of terminal message (<0 at the end)
+		public unsafe Int32 GetTerminalMsg(Int32 lMsgId, ref Int32 nTid, ref String strText)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetTerminalMsg(m_pGem, lMsgId, ref nTid, pBuf0);
+					strText = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetTerminalMsg() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get trace information
+		public unsafe Int32 GetTraceInfo(Int32 TRID, ref Int32 nDsper, ref Int32 nTotSmpl, ref String strRptIDs, ref String strSvIDs)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetTraceInfo(m_pGem, TRID, ref nDsper, ref nTotSmpl, pBuf0, pBuf1);
+					strRptIDs = FreeBuf(pBuf0); strSvIDs = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetTraceInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get spool start and full time
+		public unsafe Int32 GetSpoolTime(ref String strStartTime, ref String strFullTime)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetSpoolTime(m_pGem, pBuf0, pBuf1);
+					strStartTime = FreeBuf(pBuf0); strFullTime = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSpoolTime() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set message format file
+		public unsafe Int32 SetFormatFile(String strFile)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetFormatFile(m_pGem, strFile);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetFormatFile() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		//--------------------------------------------------------------------------
+		// E87
+		//--------------------------------------------------------------------------
+		// Set load port
+		public unsafe Int32 SetLoadPort(Int32 nPortID, Int32 nType, Int32 nAccessMode, String strLocation, String strDesc)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetLoadPort(m_pGem, nPortID, nType, nAccessMode, strLocation, strDesc);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetLoadPort() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set carrier ID read result
+		public unsafe Int32 SetCarrierIDRead(Int32 nPortID, String strCarrierID, Int32 nResult)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetCarrierIDRead(m_pGem, nPortID, strCarrierID, nResult);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetCarrierIDRead() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set carrier ID status
+		public unsafe Int32 SetCarrierIDStatus(Int32 nPortID, String strCarrierID, Int32 nStatus)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetCarrierIDStatus(m_pGem, nPortID, strCarrierID, nStatus);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetCarrierIDStatus() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set slot map read result
+		public unsafe Int32 SetSlotMapRead(Int32 nPortID, String strCarrierID, String strSlotMap, Int32 nResult)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSlotMapRead(m_pGem, nPortID, strCarrierID, strSlotMap, nResult);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSlotMapRead() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set slot map status
+		public unsafe Int32 SetSlotMapStatus(Int32 nPortID, String strCarrierID, Int32 nStatus)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSlotMapStatus(m_pGem, nPortID, strCarrierID, nStatus);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSlotMapStatus() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set carrier accessing state
+		public unsafe Int32 SetCarrierAccessState(Int32 nPortID, Int32 nState, String strCarrierID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetCarrierAccessState(m_pGem, nPortID, nState, strCarrierID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetCarrierAccessState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Delete carrier
+		public unsafe Int32 DeleteCarrier(String strCarrierID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeleteCarrier(m_pGem, strCarrierID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeleteCarrier() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get load port information
+		public unsafe Int32 GetLoadPortInfo(Int32 nPortID, ref String strLocation, ref String strCarrierID, ref Int32 nAccess, ref Int32 nTransfer, ref Int32 nReservation, ref Int32 nAssociation)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetLoadPortInfo(m_pGem, nPortID, pBuf0, pBuf1, ref nAccess, ref nTransfer, ref nReservation, ref nAssociation);
+					strLocation = FreeBuf(pBuf0); strCarrierID = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetLoadPortInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get carrier information
+		public unsafe Int32 GetCarrierInfo(String strCarrierID, ref String strLocation, ref Int32 nIDStatus, ref Int32 nSlotMapStatus, ref Int32 nAccessing, ref String strSlotMap, ref String strUsage)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf(), pBuf2 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetCarrierInfo(m_pGem, strCarrierID, pBuf0, ref nIDStatus, ref nSlotMapStatus, ref nAccessing, pBuf1, pBuf2);
+					strLocation = FreeBuf(pBuf0); strSlotMap = FreeBuf(pBuf1); strUsage = FreeBuf(pBuf2);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCarrierInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get slot information
+		public unsafe Int32 GetSlotInfo(String strCarrierID, Int32 nSlot, ref Int32 nState, ref String strReader, ref String strSubstID)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetSlotInfo(m_pGem, strCarrierID, nSlot, ref nState, pBuf0, pBuf1);
+					strReader = FreeBuf(pBuf0); strSubstID = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSlotInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get carrier action of S3F17
+		public unsafe Int32 GetCarrierActionInfo(Int32 lMsgId, ref Int32 nPortID, ref String strCarrierID, ref Int32 nContentCount, ref Int32 nSlotMapCount)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetCarrierActionInfo(m_pGem, lMsgId, ref nPortID, pBuf0, ref nContentCount, ref nSlotMapCount);
+					strCarrierID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCarrierActionInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get content map entry of S3F17
+		public unsafe Int32 GetContentMapInfo(Int32 lMsgId, Int32 nIndex, ref String strContent)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetContentMapInfo(m_pGem, lMsgId, nIndex, pBuf0);
+					strContent = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetContentMapInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get slot map of S3F17
+		public unsafe Int32 GetSlotMapInfo(Int32 lMsgId, ref String strSlotMap)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetSlotMapInfo(m_pGem, lMsgId, pBuf0);
+					strSlotMap = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSlotMapInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set carrier action error code
+		public unsafe Int32 SetCarrierActionErrorCode(Int32 lMsgId, Int32 nCode, String strText)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetCarrierActionErrorCode(m_pGem, lMsgId, nCode, strText);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetCarrierActionErrorCode() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get access mode of S3F27
+		public unsafe Int32 GetHostSetLoadPortAccessMode(Int32 lMsgId, ref Int32 nMode, ref String strPortList)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetHostSetLoadPortAccessMode(m_pGem, lMsgId, ref nMode, pBuf0);
+					strPortList = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetLoadPortAccessMode() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get service mode of S3F25
+		public unsafe Int32 GetHostSetLoadPortServiceMode(Int32 lMsgId, ref Int32 nMode, ref String strPortList)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetHostSetLoadPortServiceMode(m_pGem, lMsgId, ref nMode, pBuf0);
+					strPortList = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetLoadPortServiceMode() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		//--------------------------------------------------------------------------
+		// E40/E94
+		//--------------------------------------------------------------------------
+		// Create process job
+		public unsafe Int32 CreatePrJob(String strPrJobID, Int32 nAutoStart, String strCarriers, String strSlots, String strPPID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CreatePrJob(m_pGem, strPrJobID, nAutoStart, strCarriers, strSlots, strPPID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreatePrJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get process job by index
+		public unsafe Int32 GetPrJob(Int32 nIndex, ref String strPrJobID, ref String strPPID, ref Int32 nCarrierCount, ref Int32 nAutoStart, ref Int32 nParamCount)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetPrJob(m_pGem, nIndex, pBuf0, pBuf1, ref nCarrierCount, ref nAutoStart, ref nParamCount);
+					strPrJobID = FreeBuf(pBuf0); strPPID = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get process job information
+		public unsafe Int32 GetPrJobInfo(String strPrJobID, ref String strPPID, ref Int32 nCarrierCount, ref Int32 nAutoStart, ref Int32 nParamCount)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetPrJobInfo(m_pGem, strPrJobID, pBuf0, ref nCarrierCount, ref nAutoStart, ref nParamCount);
+					strPPID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get carrier of process job
+		public unsafe Int32 GetPrJobCarrier(String strPrJobID, Int32 nIndex, ref String strCarrierID, ref String strSlotMap)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetPrJobCarrier(m_pGem, strPrJobID, nIndex, pBuf0, pBuf1);
+					strCarrierID = FreeBuf(pBuf0); strSlotMap = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobCarrier() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get parameter of process job
+		public unsafe Int32 GetPrJobParam(String strPrJobID, Int32 nIndex, ref String strName, ref String strValue)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetPrJobParam(m_pGem, strPrJobID, nIndex, pBuf0, pBuf1);
+					strName = FreeBuf(pBuf0); strValue = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobParam() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Add parameter to process job
+		public unsafe Int32 AddPrJobParam(String strPrJobID, String strName, String strValue)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300AddPrJobParam(m_pGem, strPrJobID, strName, strValue);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("AddPrJobParam() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get recipe method of process job
+		public unsafe Int32 GetPrJobRecipeMethod(String strPrJobID, ref Int32 nMethod)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetPrJobRecipeMethod(m_pGem, strPrJobID, ref nMethod);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobRecipeMethod() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get process job state
+		public unsafe Int32 GetPrJobState(String strPrJobID, ref Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetPrJobState(m_pGem, strPrJobID, ref nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set process job state
+		public unsafe Int32 SetPrJobState(String strPrJobID, Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetPrJobState(m_pGem, strPrJobID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetPrJobState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Delete process job
+		public unsafe Int32 DeletePrJob(String strPrJobID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeletePrJob(m_pGem, strPrJobID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeletePrJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get deleted process job
+		public unsafe Int32 GetPrJobDeleted(ref String strPrJobID)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetPrJobDeleted(m_pGem, pBuf0);
+					strPrJobID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobDeleted() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get process job of S16F11/S16F15
+		public unsafe Int32 GetHostSetPrJob(Int32 lMsgId, Int32 nIndex, ref String strPrJobID, ref String strPPID, ref Int32 nSlotMapCount, ref Int32 nAutoStart, ref Int32 nParamCount)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetHostSetPrJob(m_pGem, lMsgId, nIndex, pBuf0, pBuf1, ref nSlotMapCount, ref nAutoStart, ref nParamCount);
+					strPrJobID = FreeBuf(pBuf0); strPPID = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetPrJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get recipe variables of S16F11/S16F15
+		public unsafe Int32 GetHostSetPrJobParam(Int32 lMsgId, ref String strPrJobID, ref Int32 nParamCount)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetHostSetPrJobParam(m_pGem, lMsgId, pBuf0, ref nParamCount);
+					strPrJobID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetPrJobParam() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get start method of S16F25
+		public unsafe Int32 GetHostSetPrJobStartMethod(Int32 lMsgId, ref Int32 nCount, ref String strPrJobList, ref Int32 nStartMethod)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetHostSetPrJobStartMethod(m_pGem, lMsgId, ref nCount, pBuf0, ref nStartMethod);
+					strPrJobList = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetPrJobStartMethod() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get process job command of S16F5
+		public unsafe Int32 GetPrJobCommand(Int32 lMsgId, ref String strPrJobID, ref String strCommand)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetPrJobCommand(m_pGem, lMsgId, pBuf0, pBuf1);
+					strPrJobID = FreeBuf(pBuf0); strCommand = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set process job error code
+		public unsafe Int32 SetPrJobErrorCode(Int32 lMsgId, String strPrJobID, Int32 nCode, String strText)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetPrJobErrorCode(m_pGem, lMsgId, strPrJobID, nCode, strText);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetPrJobErrorCode() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Create control job
+		public unsafe Int32 CreateCtrlJob(String strCtrlJobID, String strPrJobs, Int32 nAutoStart)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CreateCtrlJob(m_pGem, strCtrlJobID, strPrJobs, nAutoStart);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreateCtrlJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get control job by index
+		public unsafe Int32 GetCtrlJob(Int32 nIndex, ref String strCtrlJobID, ref Int32 nPrJobCount, ref Int32 nAutoStart)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetCtrlJob(m_pGem, nIndex, pBuf0, ref nPrJobCount, ref nAutoStart);
+					strCtrlJobID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get control job information
+		public unsafe Int32 GetCtrlJobInfo(String strCtrlJobID, ref Int32 nPrJobCount, ref Int32 nAutoStart)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetCtrlJobInfo(m_pGem, strCtrlJobID, ref nPrJobCount, ref nAutoStart);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJobInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get control job state
+		public unsafe Int32 GetCtrlJobState(String strCtrlJobID, ref Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetCtrlJobState(m_pGem, strCtrlJobID, ref nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJobState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set control job state
+		public unsafe Int32 SetCtrlJobState(String strCtrlJobID, Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetCtrlJobState(m_pGem, strCtrlJobID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetCtrlJobState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Delete control job
+		public unsafe Int32 DeleteCtrlJob(String strCtrlJobID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeleteCtrlJob(m_pGem, strCtrlJobID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeleteCtrlJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get process job of control job
+		public unsafe Int32 GetPrJobInCtrlJob(String strCtrlJobID, Int32 nIndex, ref String strPrJobID)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetPrJobInCtrlJob(m_pGem, strCtrlJobID, nIndex, pBuf0);
+					strPrJobID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetPrJobInCtrlJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get material out map count of control job
+		public unsafe Int32 GetCtrlJobMtrlOutMapCount(String strCtrlJobID, ref Int32 nCount)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetCtrlJobMtrlOutMapCount(m_pGem, strCtrlJobID, ref nCount);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJobMtrlOutMapCount() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get material out map entry of control job
+		public unsafe Int32 GetCtrlJobMtrlOutInfo(String strCtrlJobID, Int32 nIndex, ref String strSrcCarrierID, ref String strSrcSlot, ref String strDestCarrierID, ref String strDestSlot)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf(), pBuf2 = NewBuf(), pBuf3 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetCtrlJobMtrlOutInfo(m_pGem, strCtrlJobID, nIndex, pBuf0, pBuf1, pBuf2, pBuf3);
+					strSrcCarrierID = FreeBuf(pBuf0); strSrcSlot = FreeBuf(pBuf1); strDestCarrierID = FreeBuf(pBuf2); strDestSlot = FreeBuf(pBuf3);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJobMtrlOutInfo() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get control job of S14F9
+		public unsafe Int32 GetHostSetCtrlJob(Int32 lMsgId, ref String strCtrlJobID, ref Int32 nPrJobCount, ref Int32 nAutoStart)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetHostSetCtrlJob(m_pGem, lMsgId, pBuf0, ref nPrJobCount, ref nAutoStart);
+					strCtrlJobID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetHostSetCtrlJob() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get control job command of S16F27
+		public unsafe Int32 GetCtrlJobCommand(Int32 lMsgId, ref String strCtrlJobID, ref Int32 nCommand)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetCtrlJobCommand(m_pGem, lMsgId, pBuf0, ref nCommand);
+					strCtrlJobID = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetCtrlJobCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		//--------------------------------------------------------------------------
+		// E90/E39
+		//--------------------------------------------------------------------------
+		// Create substrate location
+		public unsafe Int32 CreateSubstLoc(String strLocID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CreateSubstLoc(m_pGem, strLocID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreateSubstLoc() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Create substrate batch location
+		public unsafe Int32 CreateSubstBatchLoc(String strLocID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CreateSubstBatchLoc(m_pGem, strLocID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreateSubstBatchLoc() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Create substrate
+		public unsafe Int32 CreateSubstrate(String strSubstID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300CreateSubstrate(m_pGem, strSubstID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("CreateSubstrate() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Delete substrate
+		public unsafe Int32 DeleteSubstrate(String strSubstID)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300DeleteSubstrate(m_pGem, strSubstID);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("DeleteSubstrate() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get substrate location by index
+		public unsafe Int32 GetSubstLocation(Int32 nIndex, ref String strLocID, ref String strSubstID, ref Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetSubstLocation(m_pGem, nIndex, pBuf0, pBuf1, ref nState);
+					strLocID = FreeBuf(pBuf0); strSubstID = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstLocation() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get substrate batch location by index
+		public unsafe Int32 GetSubstBatchLoc(Int32 nIndex, ref String strLocID, ref Int32 nCount, ref String strSubstIDs)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetSubstBatchLoc(m_pGem, nIndex, pBuf0, ref nCount, pBuf1);
+					strLocID = FreeBuf(pBuf0); strSubstIDs = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstBatchLoc() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get substrate by index
+		public unsafe Int32 GetSubstrate(Int32 nIndex, ref String strSubstID, ref String strLocID)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetSubstrate(m_pGem, nIndex, pBuf0, pBuf1);
+					strSubstID = FreeBuf(pBuf0); strLocID = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstrate() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get substrate states
+		public unsafe Int32 GetSubstrateState(String strSubstID, ref Int32 nTranState, ref Int32 nProcState, ref Int32 nReadState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300GetSubstrateState(m_pGem, strSubstID, ref nTranState, ref nProcState, ref nReadState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstrateState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Move substrate
+		public unsafe Int32 SetSubstrateMove(String strSubstID, String strLocID, Int32 nTranState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSubstrateMove(m_pGem, strSubstID, strLocID, nTranState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSubstrateMove() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Move substrates to batch location
+		public unsafe Int32 SetSubstBatchMove(Int32 nCount, String strSubstIDs, String strLocID, Int32 nTranState, Int32 nSlot)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSubstBatchMove(m_pGem, nCount, strSubstIDs, strLocID, nTranState, nSlot);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSubstBatchMove() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set substrate transport state
+		public unsafe Int32 SetSubstTranState(String strSubstID, Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSubstTranState(m_pGem, strSubstID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSubstTranState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set substrate processing state
+		public unsafe Int32 SetSubstProcState(String strSubstID, Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSubstProcState(m_pGem, strSubstID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSubstProcState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set substrate ID reading state
+		public unsafe Int32 SetSubstReadState(String strSubstID, Int32 nState)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSubstReadState(m_pGem, strSubstID, nState);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSubstReadState() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Set substrate ID read result
+		public unsafe Int32 SetSubstIDRead(String strSubstID, String strReadID, Int32 nResult)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300SetSubstIDRead(m_pGem, strSubstID, strReadID, nResult);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("SetSubstIDRead() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get host substrate command
+		public unsafe Int32 GetSubstHostCommand(Int32 lMsgId, ref Int32 nCommand, ref String strSubstID, ref String strLocID)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf(), pBuf1 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetSubstHostCommand(m_pGem, lMsgId, ref nCommand, pBuf0, pBuf1);
+					strSubstID = FreeBuf(pBuf0); strLocID = FreeBuf(pBuf1);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetSubstHostCommand() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Reply host substrate command
+		public unsafe Int32 ReplySubstAction(Int32 lMsgId, Int32 nAck, Int32 nErrorCode, String strErrorText)
+		{
+			try{
+				if (m_pGem != null){
+					Int32 EZ300Error = Util.EZ300ReplySubstAction(m_pGem, lMsgId, nAck, nErrorCode, strErrorText);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("ReplySubstAction() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get object ID list of a type
+		public unsafe Int32 GetObjectList(String strObjType, ref String strObjIDs)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetObjectList(m_pGem, strObjType, pBuf0);
+					strObjIDs = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetObjectList() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get attribute names of a type
+		public unsafe Int32 GetAttrName(String strObjType, ref String strAttrNames)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetAttrName(m_pGem, strObjType, pBuf0);
+					strAttrNames = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetAttrName() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Get attribute data of an object
+		public unsafe Int32 GetAttrData(String strObjType, String strObjID, String strAttrName, ref String strAttrData)
+		{
+			try{
+				if (m_pGem != null){
+					sbyte* pBuf0 = NewBuf();
+					Int32 EZ300Error = Util.EZ300GetAttrData(m_pGem, strObjType, strObjID, strAttrName, pBuf0);
+					strAttrData = FreeBuf(pBuf0);
+					return EZ300Error;
+				}
+				else{
+					return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
+				}
+			}
+			catch(Exception e){
+				Console.WriteLine("GetAttrData() : Exception=" + e.Message);
+				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
+			}
+		}
+		// Out string buffer of EZ_BUF bytes, empty until the driver writes it
+		private static unsafe sbyte* NewBuf()
+		{
+			sbyte* pBuf = (sbyte*)Marshal.AllocHGlobal(EZ_BUF);
+			*pBuf = 0;
+			return pBuf;
+		}
+		// String of an out buffer; frees it
+		private static unsafe String FreeBuf(sbyte* pBuf)
+		{
+			String str = new String(pBuf);
+			Marshal.FreeHGlobal((IntPtr)pBuf);
+			return str;
+		}
 		#endregion
 
 		// ----------------------------------------------------------------------------------

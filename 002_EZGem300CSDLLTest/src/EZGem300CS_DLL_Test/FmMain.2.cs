@@ -402,7 +402,7 @@ namespace EZGem300CS_DLL_Test
 
             // A negative return means the job could not be read; nParamCount is only trusted after
             // this check passes.
-            if( m_gem.GetPrJobInfo(strPRJOB, ref strCarrierID, ref nCarrierCount,ref nParamCount, ref nRecipeMethod ) < 0 )
+            if( m_gem.GetPrJobInfo(strPRJOB, ref strCarrierID, ref nCarrierCount,ref nRecipeMethod, ref nParamCount ) < 0 )
             {
                 MessageBox.Show("Failed to read prjob information.!!!");
                 return;    

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using EZGem300CS_64;
+using EZGem300CS;
 using util;
 using OM;
 
