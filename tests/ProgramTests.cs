@@ -15,44 +15,62 @@ namespace EZGem300CS.Tests
 	{
 		const string MainTitle = "EZGem300CS DLL Test", BoxTitle = "EZGem300CS DLL Test - Start";
 
-		// JOB 1: the .exe with a TEST settings folder, the start-up box off, then on (closed as a user
-		// does); the main window opens, GEM starts, closing it prints RUN END!.
+		// The .exe under mono with a TEST settings folder of its own (start-up box on or off).
+		sealed class Exe : IDisposable
+		{
+			public readonly Process P;
+			readonly StringBuilder m_out = new StringBuilder();
+			readonly string m_dir = Path.Combine(Path.GetTempPath(), "EZ_TEST_" + Guid.NewGuid().ToString("N"));
+
+			public Exe(bool box)
+			{
+				Directory.CreateDirectory(m_dir);
+				File.WriteAllText(Path.Combine(m_dir, "GEM300EQPServer.setting.xml"),
+					"<settings><aboutbox_startup>" + box.ToString().ToLower() + "</aboutbox_startup></settings>");
+				P = new Process { StartInfo = new ProcessStartInfo("mono",
+					"\"" + typeof(FmMain).Assembly.Location + "\" -PATH \"" + m_dir + "\" -MACT ON")
+					{ UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = m_dir } };
+				P.OutputDataReceived += (s, e) => { lock (m_out) m_out.AppendLine(e.Data); };
+				P.ErrorDataReceived += (s, e) => { lock (m_out) m_out.AppendLine(e.Data); };
+				P.Start();
+				P.BeginOutputReadLine();
+				P.BeginErrorReadLine();
+			}
+
+			public string Output { get { lock (m_out) return m_out.ToString(); } }
+
+			// GemStart prints the log file's path once GEM has started.
+			public bool WaitStarted() { return TestUtil.WaitUntil(() => Output.Contains(".LOG"), 20000); }
+
+			public void Dispose()
+			{
+				if (!P.HasExited) P.Kill();
+				P.WaitForExit(5000);
+				P.Dispose();
+				Directory.Delete(m_dir, true);
+			}
+		}
+
+		// JOB 1: the start-up box off (the TEST folder's setting), then on and closed as a user does; the
+		// main window opens, GEM starts, closing the window prints RUN END! and ends the program.
 		[Fact]
 		public void Job1_StartWithSettingsAndBox()
 		{
 			foreach (bool box in new[] { false, true })
-			{
-				string dir = Path.Combine(Path.GetTempPath(), "EZ_TEST_" + Guid.NewGuid().ToString("N"));
-				Directory.CreateDirectory(dir);
-				File.WriteAllText(Path.Combine(dir, "GEM300EQPServer.setting.xml"),
-					"<settings><aboutbox_startup>" + box.ToString().ToLower() + "</aboutbox_startup></settings>");
-				var output = new StringBuilder();
-				var psi = new ProcessStartInfo("mono", "\"" + typeof(FmMain).Assembly.Location + "\" -PATH \"" + dir + "\" -MACT ON")
-				{ UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
-				using (var p = Process.Start(psi))
+				using (var exe = new Exe(box))
 				{
-					p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-					p.BeginOutputReadLine();
-					try
-					{
-						if (box) Assert.True(TestUtil.WaitUntil(() => XWin.Close(BoxTitle), 20000), "no start-up box: " + output);
-						// GemStart prints the log file's path once GEM has started.
-						Assert.True(TestUtil.WaitUntil(() => { lock (output) return output.ToString().ToUpper().Contains("LOG"); }, 20000),
-							"GEM did not start: " + output);
-						Assert.False(XWin.Exists(BoxTitle));
-						Assert.True(XWin.Close(MainTitle), "no main window");
-						Assert.True(p.WaitForExit(15000), "still running after close");
-						p.WaitForExit();
-						Assert.Contains("RUN END!", output.ToString());
-					}
-					finally { if (!p.HasExited) p.Kill(); }
+					if (box) Assert.True(TestUtil.WaitUntil(() => XWin.Close(BoxTitle), 20000), "no start-up box: " + exe.Output);
+					Assert.True(exe.WaitStarted(), "GEM did not start: " + exe.Output);
+					Assert.False(XWin.Exists(BoxTitle));
+					Assert.True(XWin.Close(MainTitle), "no main window");
+					Assert.True(exe.P.WaitForExit(15000), "still running after close");
+					exe.P.WaitForExit();
+					Assert.Contains("RUN END!", exe.Output);
 				}
-				Directory.Delete(dir, true);
-			}
 		}
 
 		// JOB 2: GEM starts from the timer after load: STARTED and the log path, grids and combo boxes
-		// filled; a second window on the same port fails to start.
+		// filled; with another program on the port, the window logs FAILED TO START.
 		[Fact]
 		public void Job2_GemStartAndPortInUse()
 		{
@@ -61,18 +79,21 @@ namespace EZGem300CS.Tests
 				var log = w.Log;
 				int i = log.FindIndex(l => l.EndsWith("EZGEM(+) STARTED"));
 				Assert.True(i >= 0, string.Join("\n", log));
-				Assert.True(TestUtil.WaitUntil(() => w.Log.Count > i + 1), "no log path");
+				Assert.True(TestUtil.WaitUntil(() => w.Log.Count > i + 1 && w.Log[i + 1].Contains(".LOG")), "no log path");
 				Assert.False(w.Find<Button>("btnStart").Enabled);
 				var grid = w.Find<DataGridView>("gridLoadPort");
 				Assert.True(TestUtil.WaitUntil(() => w.Ui(() => grid.Rows.Count == 2 && "LP2".Equals(grid.Rows[1].Cells[1].Value))));
 				Assert.Equal(6, w.Find<ComboBox>("comboObjType").Items.Count);
 				Assert.Equal(3, w.Find<ComboBox>("comboSubstLoc").Items.Count);
-
-				using (var w2 = new Window())
+			}
+			using (var exe = new Exe(false))
+			{
+				Assert.True(exe.WaitStarted(), exe.Output);
+				using (var w = new Window())
 				{
-					Assert.True(w2.WaitLog("EZGEM(+) FAILED TO START"));
-					Assert.False(w2.Log.Any(l => l.Contains("EZGEM(+) STARTED")));
-					Assert.True(w2.Find<Button>("btnStart").Enabled);
+					Assert.True(w.WaitLog("EZGEM(+) FAILED TO START"));
+					Assert.DoesNotContain(w.Log, l => l.Contains("EZGEM(+) STARTED"));
+					Assert.True(w.Find<Button>("btnStart").Enabled);
 				}
 			}
 		}

@@ -100,18 +100,20 @@ namespace EZGem300CS.Tests
 		}
 	}
 
-	// Top-level X windows of other processes (the program run as a .exe), by title.
+	// Top-level X windows of other processes (the program run as a .exe), by title; one connection.
 	public static class XWin
 	{
 		const string X = "libX11.so.6";
 		[DllImport(X)] static extern IntPtr XOpenDisplay(IntPtr name);
-		[DllImport(X)] static extern int XCloseDisplay(IntPtr d);
 		[DllImport(X)] static extern IntPtr XDefaultRootWindow(IntPtr d);
 		[DllImport(X)] static extern int XQueryTree(IntPtr d, IntPtr w, out IntPtr root, out IntPtr parent, out IntPtr kids, out int n);
 		[DllImport(X)] static extern int XFetchName(IntPtr d, IntPtr w, out IntPtr name);
 		[DllImport(X)] static extern int XFree(IntPtr p);
+		[DllImport(X)] static extern int XSync(IntPtr d, bool discard);
 		[DllImport(X)] static extern IntPtr XInternAtom(IntPtr d, string name, bool onlyIfExists);
 		[DllImport(X)] static extern int XSendEvent(IntPtr d, IntPtr w, bool propagate, IntPtr mask, ref ClientMessage e);
+		delegate int ErrorHandler(IntPtr d, IntPtr e);
+		[DllImport(X)] static extern IntPtr XSetErrorHandler(IntPtr h);
 
 		[StructLayout(LayoutKind.Sequential, Size = 192)]
 		struct ClientMessage
@@ -119,6 +121,10 @@ namespace EZGem300CS.Tests
 			public int type; public IntPtr serial; public int sendEvent; public IntPtr display, window, messageType;
 			public int format; public IntPtr l0, l1, l2, l3, l4;
 		}
+
+		static IntPtr s_d;
+		// A window that goes away during the walk (BadWindow) must not end the process.
+		static readonly ErrorHandler s_ignore = (d, e) => 0;
 
 		static IntPtr Find(IntPtr d, IntPtr w, string title)
 		{
@@ -154,9 +160,13 @@ namespace EZGem300CS.Tests
 
 		static bool Use(Func<IntPtr, bool> f)
 		{
-			IntPtr d = XOpenDisplay(IntPtr.Zero);
-			if (d == IntPtr.Zero) throw new Exception("no X display");
-			try { return f(d); } finally { XCloseDisplay(d); }
+			lock (s_ignore)
+			{
+				if (s_d == IntPtr.Zero && (s_d = XOpenDisplay(IntPtr.Zero)) == IntPtr.Zero) throw new Exception("no X display");
+				IntPtr prev = XSetErrorHandler(Marshal.GetFunctionPointerForDelegate(s_ignore));
+				try { return f(s_d); }
+				finally { XSync(s_d, false); XSetErrorHandler(prev); }
+			}
 		}
 	}
 }
