@@ -26,7 +26,11 @@ namespace EZGem300CS.Tests
 			var shown = new ManualResetEventSlim();
 			m_thread = new Thread(() =>
 			{
+				// Mono's WindowsFormsSynchronizationContext sends through one static control made on the
+				// first UI thread: each window's thread gets a context of its own instead.
+				WindowsFormsSynchronizationContext.AutoInstall = false;
 				m_form = new FmMain();
+				SynchronizationContext.SetSynchronizationContext(new FormContext(m_form));
 				m_form.Shown += (s, e) => shown.Set();
 				Application.Run(m_form);
 			}) { IsBackground = true };
@@ -100,6 +104,15 @@ namespace EZGem300CS.Tests
 		}
 	}
 
+	// Runs a callback on the form's thread (a closed form drops it).
+	sealed class FormContext : SynchronizationContext
+	{
+		readonly Control m_c;
+		public FormContext(Control c) { m_c = c; }
+		public override void Send(SendOrPostCallback d, object s) { try { m_c.Invoke(d, s); } catch (ObjectDisposedException) { } catch (InvalidOperationException) { } }
+		public override void Post(SendOrPostCallback d, object s) { try { m_c.BeginInvoke(d, s); } catch (ObjectDisposedException) { } catch (InvalidOperationException) { } }
+	}
+
 	// Top-level X windows of other processes (the program run as a .exe), by title; one connection.
 	public static class XWin
 	{
@@ -126,35 +139,39 @@ namespace EZGem300CS.Tests
 		// A window that goes away during the walk (BadWindow) must not end the process.
 		static readonly ErrorHandler s_ignore = (d, e) => 0;
 
-		static IntPtr Find(IntPtr d, IntPtr w, string title)
+		// Every window with this title (a window of this test process may linger with the same one).
+		static void Find(IntPtr d, IntPtr w, string title, List<IntPtr> found)
 		{
 			IntPtr p;
 			if (XFetchName(d, w, out p) != 0 && p != IntPtr.Zero)
 			{
 				string s = Marshal.PtrToStringAnsi(p);
 				XFree(p);
-				if (s == title) return w;
+				if (s == title) found.Add(w);
 			}
 			IntPtr r, parent, kids; int n;
-			if (XQueryTree(d, w, out r, out parent, out kids, out n) == 0) return IntPtr.Zero;
-			IntPtr found = IntPtr.Zero;
-			for (int i = 0; i < n && found == IntPtr.Zero; i++) found = Find(d, Marshal.ReadIntPtr(kids, i * IntPtr.Size), title);
+			if (XQueryTree(d, w, out r, out parent, out kids, out n) == 0) return;
+			for (int i = 0; i < n; i++) Find(d, Marshal.ReadIntPtr(kids, i * IntPtr.Size), title, found);
 			if (kids != IntPtr.Zero) XFree(kids);
-			return found;
 		}
 
-		public static bool Exists(string title) { return Use(d => Find(d, XDefaultRootWindow(d), title) != IntPtr.Zero); }
+		static List<IntPtr> Find(IntPtr d, string title) { var l = new List<IntPtr>(); Find(d, XDefaultRootWindow(d), title, l); return l; }
 
-		// Asks the window to close as a window manager does (WM_DELETE_WINDOW); false when not found.
+		public static bool Exists(string title) { return Use(d => Find(d, title).Count > 0); }
+
+		// Asks the windows to close as a window manager does (WM_DELETE_WINDOW); false when none is found.
 		public static bool Close(string title)
 		{
 			return Use(d =>
 			{
-				IntPtr w = Find(d, XDefaultRootWindow(d), title);
-				if (w == IntPtr.Zero) return false;
-				var e = new ClientMessage { type = 33, display = d, window = w, format = 32,
-					messageType = XInternAtom(d, "WM_PROTOCOLS", false), l0 = XInternAtom(d, "WM_DELETE_WINDOW", false) };
-				return XSendEvent(d, w, false, IntPtr.Zero, ref e) != 0;
+				var ws = Find(d, title);
+				foreach (IntPtr w in ws)
+				{
+					var e = new ClientMessage { type = 33, display = d, window = w, format = 32,
+						messageType = XInternAtom(d, "WM_PROTOCOLS", false), l0 = XInternAtom(d, "WM_DELETE_WINDOW", false) };
+					XSendEvent(d, w, false, IntPtr.Zero, ref e);
+				}
+				return ws.Count > 0;
 			});
 		}
 

@@ -31,6 +31,10 @@ namespace EZGem300CS
 		// Delegates handed to the driver (kept alive while it may call them)
 		private EZ_EVENT_PROC m_fnEvent;
 		private EZ_MSG_PROC m_fnMsg;
+		// Synchronization context of the thread that called Start
+		private System.Threading.SynchronizationContext m_ctx;
+		// Set by Stop: a callback waiting for that thread gives up
+		private System.Threading.ManualResetEvent m_evStop = new System.Threading.ManualResetEvent(false);
 		// Size of every out string buffer (EZ_BUF)
 		private const Int32 EZ_BUF = 4096;
 
@@ -128,7 +132,11 @@ namespace EZGem300CS
 			// allocated handle.
 			System.IntPtr	pObject	= m_ipEvent;
 			ON_EZGEM_EVENT eh = OnEZGemEvent;
-			if (eh != null)
+			// Delivered on the thread that called Start when it runs a message loop, as the app's
+			// handlers touch its controls
+			if (eh != null && m_ctx != null)
+				Deliver(() => eh(pObject, nEventId, lParam));
+			else if (eh != null)
 				eh(pObject, nEventId, lParam);
 		}
 
@@ -139,8 +147,18 @@ namespace EZGem300CS
 		{
 			System.IntPtr	pObject	= m_ipMsg;
 			ON_EZGEM_MSG eh = OnEZGemMsg;
-			if (eh != null)
+			if (eh != null && m_ctx != null)
+				Deliver(() => eh(pObject, lMsgId));
+			else if (eh != null)
 				eh(pObject, lMsgId);
+		}
+
+		// Posts a callback to the starting thread and waits until it has run, or until Stop
+		private void Deliver(Action a)
+		{
+			System.Threading.ManualResetEvent evDone = new System.Threading.ManualResetEvent(false);
+			m_ctx.Post(o => { try { a(); } finally { evDone.Set(); } }, null);
+			System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[] { evDone, m_evStop });
 		}
 		#endregion
 
@@ -250,6 +268,8 @@ namespace EZGem300CS
 					if (m_bStarted != 0){
 						return (Int32)EZ300_ERROR.ERR_INVALID_OBJECT;
 					}
+					m_ctx = System.Threading.SynchronizationContext.Current;
+					m_evStop.Reset();
 					m_fnEvent = new EZ_EVENT_PROC(OnFireEvent);
 					m_fnMsg = new EZ_MSG_PROC(OnFireMsg);
 					m_hDelHandleForEvent = GCHandle.Alloc(m_fnEvent);
@@ -292,6 +312,7 @@ namespace EZGem300CS
 				return (int)EZ300_ERROR.ERR_INVALID_OBJECT;
 			}
 
+			m_evStop.Set();
 			// Free Handles
 			m_hDelHandleForEvent.Free();
 			// The delegate handles are released and collected before the driver is stopped and

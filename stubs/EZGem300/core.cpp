@@ -121,10 +121,10 @@ static void onData(CEZGem300 *g, const SecsMsg &sm) {
 	g->queue.push_back({true, 0, id});
 	ez_event(g, 401, m.s * 1000 + m.f);
 	if (coreMsg(g, m)) return;
-	if (e30_on_msg(g, id, m)) return;
-	if (ez_msg(g, id) && e87_on_msg(g, id, m)) return;
+	if (e87_on_msg(g, id, m)) return;
 	if (ez_msg(g, id) && e40_on_msg(g, id, m)) return;
-	if (ez_msg(g, id)) e90_on_msg(g, id, m);
+	if (ez_msg(g, id) && e90_on_msg(g, id, m)) return;
+	if (ez_msg(g, id)) e30_on_msg(g, id, m);
 }
 
 static void onFrame(CEZGem300 *g, const std::string &hb) {

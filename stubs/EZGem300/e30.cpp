@@ -168,7 +168,6 @@ bool e30_on_msg(CEZGem300 *g, int msgId, Msg &m)
 	case 2041: {   // remote command
 		if (e.rcmds.count(sub(b, 0).text())) { ez_event(g, 1030, msgId); return true; }
 		if (!own) return false;
-		if (e87_on_msg(g, msgId, m) || e40_on_msg(g, msgId, m) || e90_on_msg(g, msgId, m)) return true;
 		Item r = L({B1(1), L()}); ez_reply(g, m, &r);
 		return true;
 	}

@@ -81,7 +81,7 @@ void ez_log(CEZGem300 *g, const SecsMsg &m, bool in);          // SML line in th
 std::string ez_now(CEZGem300 *g);                              // clock text in the set time format
 // Each part handles the host's data messages it knows: it returns true when it took the message
 // (replied itself, or raised an event whose Reply* call answers). Called with mu held, after the
-// message callback has been queued, in the order e30, e87, e40, e90.
+// message callback has been queued, in the order e87, e40, e90, e30 (GEM last: it refuses unknown RCMDs).
 bool e30_on_msg(CEZGem300 *g, int msgId, Msg &m);
 bool e87_on_msg(CEZGem300 *g, int msgId, Msg &m);
 bool e40_on_msg(CEZGem300 *g, int msgId, Msg &m);
