@@ -347,7 +347,7 @@ static void sync(Msg &m) {
 	m.cur.clear(); m.curStarted = false; m.leftAuto = 0;
 }
 static void closeLevel(Msg &m);
-static void addItem(Msg &m, Item it) {
+void ez_add_item(Msg &m, Item it) {
 	(m.open.empty() ? m.top : m.open.back()).push_back(std::move(it));
 	if (!m.open.empty() && m.fixed.back().second >= 0 && (int)m.open.back().size() >= m.fixed.back().second) closeLevel(m);
 	else sync(m);
@@ -355,7 +355,7 @@ static void addItem(Msg &m, Item it) {
 static void closeLevel(Msg &m) {
 	Item l = L(std::move(m.open.back()));
 	m.open.pop_back(); m.fixed.pop_back();
-	addItem(m, std::move(l));
+	ez_add_item(m, std::move(l));
 }
 static Msg *build(CEZGem300 *g, int id) {   // a closed or unknown id starts empty
 	if (id <= 0) return nullptr;
@@ -387,7 +387,7 @@ EZ_API int32_t EZ300CloseListItem(CEZGem300 *g, int32_t id) {
 EZ_API int32_t EZ300AddListItem(CEZGem300 *g, int32_t id, int32_t n) {
 	G(ERR_INVALID_OBJECT); Msg *m = build(g, id); if (!m) return ERR_INVALID_MSGID;
 	if (n < 0) return ERR_INVALID_PARAM;
-	if (n == 0) addItem(*m, L());
+	if (n == 0) ez_add_item(*m, L());
 	else { m->open.push_back({}); m->fixed.push_back({m->open.size(), n}); }
 	return 0;
 }
@@ -399,7 +399,7 @@ template <class T> static int32_t addNum(CEZGem300 *g, int32_t id, int fmt, cons
 		Item e = fmt == F_F4 ? F4(v[k]) : fmt == F_F8 ? F8(v[k]) : fmt == F_BOOL ? BOOL(v[k] != 0) : num(fmt, {std::to_string(v[k])});
 		it.data += e.data;
 	}
-	addItem(*m, it); return 0;
+	ez_add_item(*m, it); return 0;
 }
 EZ_API int32_t EZ300AddBinaryItem(CEZGem300 *g, int32_t id, const uint8_t *v, int32_t n) { return addNum(g, id, F_B, v, n); }
 EZ_API int32_t EZ300AddBoolItem(CEZGem300 *g, int32_t id, const uint8_t *v, int32_t n) { return addNum(g, id, F_BOOL, v, n); }
@@ -417,7 +417,7 @@ EZ_API int32_t EZ300AddAsciiItem(CEZGem300 *g, int32_t id, const char *s, int32_
 	G(ERR_INVALID_OBJECT); Msg *m = build(g, id); if (!m) return ERR_INVALID_MSGID;
 	std::string t = s ? s : "";
 	if (len >= 0 && (size_t)len < t.size()) t.resize(len);
-	addItem(*m, A(t)); return 0;
+	ez_add_item(*m, A(t)); return 0;
 }
 
 // ---------------- message reading (cursor) ----------------

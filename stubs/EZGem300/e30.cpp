@@ -242,23 +242,12 @@ EZ_API int EZ300SetSVIDValue(CEZGem300 *p, int id, const char *val)
 	e30_set_sv(p, id, str(val));
 	return 0;
 }
-// As the core's Add*Item: into the open list (closing AddListItem(n) lists when full), else the top level.
-static void addItem(Msg &m, Item it)
-{
-	(m.open.empty() ? m.top : m.open.back()).push_back(std::move(it));
-	if (!m.open.empty() && m.fixed.back().second >= 0 && (int)m.open.back().size() >= m.fixed.back().second) {
-		Item l = L(std::move(m.open.back())); m.open.pop_back(); m.fixed.pop_back();
-		return addItem(m, std::move(l));
-	}
-	m.hasBody = !m.top.empty(); m.body = m.top.size() == 1 ? m.top[0] : L(m.top);
-	m.cur.clear(); m.curStarted = false; m.leftAuto = 0;
-}
 EZ_API int EZ300AddStatusValueToMsg(CEZGem300 *p, int32_t msgId, int32_t svid)
 {
 	LOCK if (msgId <= 0) return ERR_INVALID_MSGID;
 	if (!e.svids.count(svid)) return ERR_NOT_FOUND;
 	Item it = vidItem(p, svid, true, false);
-	addItem(p->msgs[msgId], it);
+	ez_add_item(p->msgs[msgId], it);
 	return 0;
 }
 EZ_API int EZ300AddALID(CEZGem300 *p, int id, const char *text, const char *code)

@@ -77,6 +77,7 @@ int  ez_store(CEZGem300 *g, const SecsMsg &m, bool received);  // keep a message
 Msg *ez_msg(CEZGem300 *g, int msgId);                          // nullptr when unknown/closed
 int  ez_send(CEZGem300 *g, SecsMsg m);                         // primary: sys bytes set here; encodes, logs, sends, 402; 0 sent, <0 not connected
 int  ez_reply(CEZGem300 *g, const SecsMsg &primary, const Item *body);  // S,F+1 with the primary's sys bytes (nullptr: header only); 0 / <0
+void ez_add_item(Msg &m, Item it);                             // Add*Item: into the open list, else the top level
 void ez_log(CEZGem300 *g, const SecsMsg &m, bool in);          // SML line in the log file
 std::string ez_now(CEZGem300 *g);                              // clock text in the set time format
 // Each part handles the host's data messages it knows: it returns true when it took the message
