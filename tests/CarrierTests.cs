@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace EZGem300CS.Tests
@@ -8,7 +9,7 @@ namespace EZGem300CS.Tests
 	{
 		static Equipment Start()
 		{
-			var e = new Equipment(g => g.AddCEID(1411, "CarrierIDVerifyOK", ""));
+			var e = new Equipment(g => { g.AddCEID(1411, "CarrierIDVerifyOK", ""); g.DisableAutoReply(3, 17); });	// S3F17 as FmMain
 			Assert.Equal(0, e.StartResult);
 			Assert.Equal(0, e.Gem.SetLoadPort(1, 0, 0, "LP1", ""));
 			Assert.Equal(0, e.Gem.SetLoadPort(2, 0, 0, "LP2", ""));
@@ -72,7 +73,8 @@ namespace EZGem300CS.Tests
 				Assert.Equal("331", text);
 				Assert.Equal(0, g.ReplyCarrierAction(id, 0));
 				Assert.NotNull(e.Host.WaitFor("S3F18"));
-				// as FmMain: the first ProceedWithCarrier confirms the ID
+				// as FmMain: the first ProceedWithCarrier confirms the ID; an unknown ID renames no carrier read with one
+				Assert.True(g.SetCarrierIDStatus(1, "NO-SUCH", 2) < 0);
 				Assert.Equal(0, g.SetCarrierIDStatus(1, "CAR1", 2));
 				Expect(e, 1411, 1002);
 				Assert.NotNull(e.Host.WaitFor("1411"));
@@ -148,6 +150,7 @@ namespace EZGem300CS.Tests
 				// errors: unknown action answered at once, unknown ids and requests refused
 				e.Host.Send("S3F17 W <L <U4 4> <A \"Fly\"> <A \"CAR2\"> <U1 2> <L>>.");
 				Assert.True(TestUtil.WaitUntil(() => e.Host.Output.Split(new[] { "S3F18" }, StringSplitOptions.None).Length > 3, 5000), e.Host.Output);
+				Assert.Contains("<U1 1>", e.Host.Blocks.Last(b => b.Contains("S3F18")));
 				Assert.True(g.ReplyCarrierAction(id, 0) < 0);
 				Assert.True(g.DeleteCarrier("NOPE") < 0);
 				Assert.True(g.SetTransferState(9, 2) < 0);

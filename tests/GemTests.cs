@@ -40,6 +40,14 @@ namespace EZGem300CS.Tests
 				Assert.Equal(2006, a[2]);
 				Assert.Equal(1, eq.Gem.GetEventReport(1004, a));
 				Assert.Equal(10, a[0]);
+				// unknown VID / CEID: DRACK 4, LRACK 4, ERACK 1, nothing of them stored (1004 stays enabled)
+				h.Send("S2F33 W <L <U4 2> <L <L <U4 11> <L <U4 2999>>>>>.");
+				h.Send("S2F35 W <L <U4 3> <L <L <U4 9999> <L <U4 10>>>>>.");
+				h.Send("S2F37 W <L <BOOLEAN FALSE> <L <U4 1004> <U4 9999>>>.");
+				Assert.NotNull(h.WaitFor("<< S2F38"));
+				Assert.Equal("0x00 0x00 0x04 0x04 0x01", string.Join(" ", h.Blocks.Where(b => b.StartsWith("<< S2F3")).Select(b => b.Substring(b.IndexOf("<B ") + 3, 4))));
+				Assert.True(eq.Gem.GetReport(11, a) < 0);
+				Assert.True(eq.Gem.GetEventReport(9999, a) < 0);
 
 				eq.Gem.SetSVIDValue(2002, "RECIPE_1234");
 				eq.Gem.SetSVIDValue(2005, "1");
@@ -176,9 +184,9 @@ namespace EZGem300CS.Tests
 			using (var eq = new Equipment(Setup))
 			{
 				eq.Gem.SetMaxSpoolCount(2);
-				eq.Gem.SetMaxSpoolTransmitCount(5);
+				eq.Gem.SetMaxSpoolTransmitCount(1);
 				Assert.Equal(2, eq.Gem.GetMaxSpoolCount());
-				Assert.Equal(5, eq.Gem.GetMaxSpoolTransmitCount());
+				Assert.Equal(1, eq.Gem.GetMaxSpoolTransmitCount());
 				Assert.Equal(0, eq.Gem.SendEventReport(1004));
 				Assert.True(eq.WaitEvent(1040, l => l == 1, 5000));
 				Assert.Equal(0, eq.Gem.SendAlarmReport(4001, 129));
@@ -194,10 +202,13 @@ namespace EZGem300CS.Tests
 
 				var h = eq.Connect();
 				Assert.Null(h.WaitFor("<< S5F1", 300));
-				h.Send("S6F23 W <U1 0>.");
+				h.Send("S6F23 W <U1 0>.");	// transmit: one at most
 				Assert.NotNull(h.WaitFor("<< S6F24"));
 				Assert.NotNull(h.WaitFor("<< S5F1"));
-				Assert.True(TestUtil.WaitUntil(() => Count(h, "<< S6F11") == 1));
+				Assert.Equal(1, eq.Gem.GetSpoolCount());
+				h.Send("S6F23 W <U1 1>.");	// purge: the S6F11 left is thrown away
+				Assert.True(TestUtil.WaitUntil(() => Count(h, "<< S6F24") == 2));
+				Assert.Null(h.WaitFor("<< S6F11", 300));
 				Assert.Equal(0, eq.Gem.GetSpoolCount());
 
 				eq.Gem.DisableSpooling();

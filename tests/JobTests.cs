@@ -58,7 +58,7 @@ namespace EZGem300CS.Tests
 				Assert.Equal(0, g.ReplyHostSetPrJob(id));
 				Assert.Contains("<L[2] <A \"PJ1\"> <A \"PJ2\">> <L[2] <BOOLEAN TRUE>", Reply(e, "S16F16"));
 
-				Request(e, 1802, "S16F17 W <L <U4 2> <L <A \"PJ1\">>>.");
+				Request(e, 1802, "S16F17 W <L <A \"PJ1\">>.");
 				Assert.Equal(0, g.GetPrJobDeleted(ref pj));
 				Assert.Equal("PJ1", pj);
 				Assert.Equal(1, g.GetPrJobCount());

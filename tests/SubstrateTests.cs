@@ -96,17 +96,23 @@ namespace EZGem300CS.Tests
 				Assert.Equal(3, (int)State(g, "SUBST.02")[2]);
 				Assert.True(g.ReplySubstAction(msg, 0, 0, "") < 0);
 
-				// host create / delete (S14F9 / S14F11 Substrate)
-				msg = Request(e, 2001, "S14F9 W <L <A \"\"> <A \"Substrate\"> <L <L <A \"ObjID\"> <A \"SUBST.03\">> <L <A \"SubstLocID\"> <A \"DRY\">>>>.");
+				// host create / delete (S14F9 / S14F11 Substrate): the driver answers; a refused one raises no event
+				string create = "S14F9 W <L <A \"\"> <A \"Substrate\"> <L <L <A \"ObjID\"> <A \"SUBST.03\">> <L <A \"SubstLocID\"> <A \"DRY\">>>>.";
+				string delete = "S14F11 W <L <A \"\"> <A \"Substrate\"> <L <L <A \"ObjID\"> <A \"SUBST.03\">>>>.";
+				msg = Request(e, 2001, create);
 				Assert.Equal(0, g.GetSubstHostCommand(msg, ref cmd, ref sid, ref lid));
 				Assert.Equal(new object[] { 1, "SUBST.03", "DRY" }, new object[] { cmd, sid, lid });
 				Assert.Equal(3, g.GetSubstrateCount());
-				Assert.Equal(0, g.ReplySubstAction(msg, 0, 0, ""));
-				Assert.True(HostSees(e, "<< S14F10"));
-				msg = Request(e, 2002, "S14F11 W <L <A \"\"> <A \"Substrate\"> <L <L <A \"ObjID\"> <A \"SUBST.03\">>>>.");
+				Assert.True(HostSees(e, "<< S14F10", "<A \"SUBST.03\">", "<U1 0>"));
+				e.Host.Send(create);
+				Assert.True(HostSees(e, "<< S14F10", "<U1 1>", "<U4 11>"));
+				msg = Request(e, 2002, delete);
 				Assert.Equal(2, g.GetSubstrateCount());
-				Assert.Equal(0, g.ReplySubstAction(msg, 1, 11, "busy"));
-				Assert.True(HostSees(e, "<< S14F12", "busy"));
+				Assert.True(HostSees(e, "<< S14F12", "<U1 0>"));
+				e.ClearEvents();
+				e.Host.Send(delete);
+				Assert.True(HostSees(e, "<< S14F12", "<U1 1>", "<U4 3>"));
+				Assert.DoesNotContain(e.Events, v => v.Key == 2002);
 
 				// delete one, unknown, all
 				Assert.Equal(0, g.DeleteSubstrate("SUBST.02"));

@@ -83,7 +83,7 @@ namespace EZGem300CS.Tests
 				Reply(h, "S16F6", "<U4 32271> <A \"INVALID COMMAND\">");
 				Step(w, h, "button10", "PrJob=PJA,PPID =PP1, AutoStart=1", "PrJob=PJE,PPID =PPE, AutoStart=1");
 
-				Step(w, h, "S16F17 W <L <U4 7> <L <A \"PJB\">>>.", "PrJobDeleted = PJB", "UpdatePrJobList");
+				Step(w, h, "S16F17 W <L <A \"PJB\">>.", "PrJobDeleted = PJB", "UpdatePrJobList");
 				Reply(h, "S16F18", "<A \"PJB\">");
 				Assert.True(TestUtil.WaitUntil(() => !Items(w, "listPRJob").Contains("PJB")));
 				w.Select("listPRJob", 1);

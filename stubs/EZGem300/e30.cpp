@@ -33,6 +33,9 @@ static std::vector<std::string> split(const std::string &s)   // comma list, tri
 }
 static Item B1(int v) { return B(std::string(1, (char)v)); }
 static void ack(CEZGem300 *g, Msg &m, int v) { Item b = B1(v); ez_reply(g, m, &b); }
+// ids that exist: the app's tables, and the GEM300 parts' own (events 13xx..20xx, the STS DVIDs 2540..2547 e90 sets)
+static bool knownCeid(E30 &e, int id) { return e.ceids.count(id) || (id >= 1300 && id < 2100); }
+static bool knownVid(E30 &e, int id) { return e.svids.count(id) || e.ecids.count(id) || (id >= 2540 && id <= 2547); }
 
 // The item a stored message holds: what was built (top level) or its body.
 static Item msgItem(Msg *m)
@@ -136,6 +139,7 @@ bool e30_on_msg(CEZGem300 *g, int msgId, Msg &m)
 	case 2033: {   // define reports
 		if (!own) return false;
 		const Item &rl = sub(b, 1);
+		for (auto &r : rl.list) for (auto &x : sub(r, 1).list) if (!knownVid(e, (int)x.i())) { ack(g, m, 4); return true; }   // DRACK 4: VID unknown
 		if (rl.list.empty()) { e.reports.clear(); e.links.clear(); }
 		for (auto &r : rl.list) {
 			int id = (int)sub(r, 0).i();
@@ -148,6 +152,7 @@ bool e30_on_msg(CEZGem300 *g, int msgId, Msg &m)
 	}
 	case 2035: {   // link reports to events
 		if (!own) return false;
+		for (auto &c : sub(b, 1).list) if (!knownCeid(e, (int)sub(c, 0).i())) { ack(g, m, 4); return true; }   // LRACK 4: CEID unknown
 		for (auto &c : sub(b, 1).list) {
 			int ceid = (int)sub(c, 0).i(); std::vector<int> v;
 			for (auto &x : sub(c, 1).list) v.push_back((int)x.i());
@@ -158,6 +163,7 @@ bool e30_on_msg(CEZGem300 *g, int msgId, Msg &m)
 	case 2037: {   // enable / disable events
 		if (!own) return false;
 		bool on = sub(b, 0).i() != 0; const Item &cl = sub(b, 1);
+		for (auto &x : cl.list) if (!knownCeid(e, (int)x.i())) { ack(g, m, 1); return true; }   // ERACK 1: CEID unknown
 		if (cl.list.empty()) { e.allEnabled = on; e.enabled.clear(); }
 		else {
 			if (!on && e.allEnabled) { e.allEnabled = false; for (auto &c : e.ceids) e.enabled.insert(c.first); for (auto &c : e.links) e.enabled.insert(c.first); }
@@ -187,7 +193,7 @@ bool e30_on_msg(CEZGem300 *g, int msgId, Msg &m)
 	}
 	case 6023: {   // spooled data: 0 transmit, 1 purge
 		if (!own) return false;
-		if (sub(b, 0).i() == 0) {
+		if (b.i() == 0) {   // the body is RSDC itself
 			size_t n = e.maxTransmit ? std::min<size_t>(e.maxTransmit, e.spool.size()) : e.spool.size();
 			ack(g, m, 0);
 			for (size_t k = 0; k < n; k++) { SecsMsg s = e.spool.front(); e.spool.pop_front(); ez_send(g, s); }

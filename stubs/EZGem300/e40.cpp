@@ -105,9 +105,9 @@ bool e40_on_msg(CEZGem300 *g, int msgId, Msg &m) {
 	case 16015:   // <L DATAID <L jobs>>
 		if (v.size() > 1) for (auto &j : v[1].list) hostJob(g, j.list, 0, r);
 		g->e40.reqs[msgId] = r; ez_event(g, 1801, msgId); return true;
-	case 16017: { // dequeue <L DATAID <L PRJOBID..>>: the stand-in answers S16F18
+	case 16017: { // dequeue <L PRJOBID..>: the stand-in answers S16F18
 		std::vector<std::string> gone;
-		if (v.size() > 1) for (auto &x : v[1].list) {
+		for (auto &x : v) {
 			std::string id = x.text(); auto &t = g->e40.prJobs;
 			auto it = std::find_if(t.begin(), t.end(), [&](const PJ &j) { return j.id == id; });
 			if (it == t.end()) r.errors.push_back({ERRC_UNKNOWN, "unknown job " + id});

@@ -101,7 +101,8 @@ EZ_API int32_t EZ300SetCarrierIDStatus(CEZGem300 *p, int32_t port, const char *i
 	if (s < 0 || s > 3) return ERR_INVALID_PARAM;
 	std::string cid = str(id);
 	E87::Carrier *c = find(p, port, cid);
-	if (!c && (c = atPort(p, port)) != nullptr) {   // the host gave the ID of a carrier read without one
+	if (!c && (c = atPort(p, port)) != nullptr && !c->id.empty()) c = nullptr;   // only a carrier read without an ID
+	if (c && c->id.empty() && !cid.empty()) {   // takes the ID the host gave
 		E87::Carrier n = *c; e.carriers.erase(n.id); n.id = cid;
 		c = &(e.carriers[cid] = n);
 		if (E87::Port *lp = lport(p, port)) lp->carrier = cid;
@@ -306,7 +307,6 @@ bool e87_on_msg(CEZGem300 *g, int msgId, Msg &m) {
 		std::string act = b.list[1].text();
 		for (int k = 0; k < 14; k++) if (!strcasecmp(act.c_str(), kActions[k])) { ev = 1601 + k; a.action = kActions[k]; }
 		if (!ev) {   // unknown CARRIERACTION: CAACK 1 (invalid command)
-			if (g->autoReplyOff.count(3017)) return false;
 			Item r = L({ U1(1), L() });
 			ez_reply(g, m, &r); return true;
 		}

@@ -152,6 +152,22 @@ static void attrs(const Item &l, E90::HostCmd &c) {
 	if (l.fmt != F_L) return;
 	for (auto &a : l.list) if (a.fmt == F_L && a.list.size() == 2) attr(a.list[0].text(), a.list[1].text(), c);
 }
+// S14F10 / S14F12 <..<L <U1 OBJACK> <L <L <U4 code> <A text>>>>>, S2F42 <L <B HCACK> <L>>; an accepted proceed/cancel confirms/fails the ID
+static int substReply(CEZGem300 *p, const E90::HostCmd &c, int ack, int code, const char *text) {
+	E90 &e = p->e90; Item body;
+	if (c.command >= 3) body = L({B(std::string(1, (char)ack)), L()});
+	else {
+		Item st = L({U1(ack), L()});
+		if (ack) st.list[1].list.push_back(L({U4(code), A(text ? text : "")}));
+		body = c.command == 1 ? L({A(c.req.body.list[0].text()), L(), st}) : L({L(), st});
+		if (ack == 0 && c.command == 1) {
+			E90::Subst *s = subst(e, c.substrate);
+			if (s) body.list[1].list.push_back(L({A("ObjID"), A(s->id)}));
+		}
+	}
+	if (ack == 0 && c.command >= 3) if (auto *s = subst(e, c.substrate)) s->read = c.command == 3 ? 2 : 3;
+	return ez_reply(p, c.req, &body) < 0 ? ERR_NOT_CONNECTED : 0;
+}
 bool e90_on_msg(CEZGem300 *g, int msgId, Msg &m) {
 	if (!m.hasBody || m.body.fmt != F_L) return false;
 	const auto &b = m.body.list; E90 &e = g->e90; E90::HostCmd c; c.req = m;
@@ -162,13 +178,17 @@ bool e90_on_msg(CEZGem300 *g, int msgId, Msg &m) {
 		else return false;
 		if (c.substrate.empty() && !b.empty()) c.substrate = b[0].text();
 		c.command = m.f == 9 ? 1 : 2;
-		if (c.command == 1 && !c.substrate.empty() && !subst(e, c.substrate)) {
+		bool ok = (subst(e, c.substrate) != nullptr) == (c.command == 2);   // create: a new ID; delete: an existing one
+		if (ok && c.command == 1 && !c.substrate.empty()) {
 			E90::Subst s; s.id = c.substrate; e.substs.push_back(s);
 			auto *l = loc(e, c.location); auto *bl = batch(e, c.location);
 			if (l && l->substrate.empty()) { l->substrate = s.id; l->state = 1; e.substs.back().location = l->id; }
 			else if (bl) { bl->substrates.push_back(s.id); bl->state = 1; e.substs.back().location = bl->id; }
 		}
-		if (c.command == 2) delSubst(e, c.substrate);
+		if (ok && c.command == 2) delSubst(e, c.substrate);
+		// the driver answers create and delete itself (OBJACK 1: ERRCODE 11 identifier in use, 3 unknown instance)
+		substReply(g, c, ok ? 0 : 1, c.command == 1 ? 11 : 3, c.command == 1 ? "object identifier in use" : "unknown object instance");
+		if (!ok) return true;
 	} else if (m.s == 2 && m.f == 41 && b.size() == 2) {
 		if (isType(b[0], "ProceedWithSubstrate")) c.command = 3;
 		else if (isType(b[0], "CancelSubstrate")) c.command = 4;
@@ -184,23 +204,11 @@ EZ_API int EZ300GetSubstHostCommand(CEZGem300 *p, int msgId, int32_t *cmd, char 
 	if (cmd) *cmd = it->second.command;
 	put(id, it->second.substrate); put(location, it->second.location); return 0;
 }
-// S14F10 / S14F12 <..<L <U1 OBJACK> <L <L <U4 code> <A text>>>>>, S2F42 <L <B HCACK> <L>>; an accepted proceed/cancel confirms/fails the ID
+// create/delete were answered when they came
 EZ_API int EZ300ReplySubstAction(CEZGem300 *p, int msgId, int ack, int code, const char *text) {
 	LOCK; auto it = e.hostCmds.find(msgId); if (it == e.hostCmds.end()) return ERR_INVALID_MSGID;
 	E90::HostCmd c = it->second; e.hostCmds.erase(it);
-	Item body;
-	if (c.command >= 3) body = L({B(std::string(1, (char)ack)), L()});
-	else {
-		Item st = L({U1(ack), L()});
-		if (ack) st.list[1].list.push_back(L({U4(code), A(text ? text : "")}));
-		body = c.command == 1 ? L({A(c.req.body.list[0].text()), L(), st}) : L({L(), st});
-		if (ack == 0 && c.command == 1) {
-			E90::Subst *s = subst(e, c.substrate);
-			if (s) body.list[1].list.push_back(L({A("ObjID"), A(s->id)}));
-		}
-	}
-	if (ack == 0 && c.command >= 3) if (auto *s = subst(e, c.substrate)) s->read = c.command == 3 ? 2 : 3;
-	return ez_reply(p, c.req, &body) < 0 ? ERR_NOT_CONNECTED : 0;
+	return c.command < 3 ? 0 : substReply(p, c, ack, code, text);
 }
 
 // ---- object services (E39) ----
