@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using EZGem300CS;
 using Xunit;
 
@@ -10,6 +11,13 @@ namespace EZGem300CS.Tests
 {
 	public class LibraryTests
 	{
+		// Keeps what is posted to it unrun, as a window busy elsewhere
+		sealed class HeldContext : SynchronizationContext
+		{
+			public int Posted;
+			public override void Post(SendOrPostCallback d, object state) { Interlocked.Increment(ref Posted); }
+		}
+
 		// JOB 20: Start, control state events in order (one drained with GetNextEvent), Stop, Dispose.
 		[Fact]
 		public void DriverLifeAndControlStateEvents()
@@ -58,6 +66,18 @@ namespace EZGem300CS.Tests
 			Assert.Equal("", gem.GetIP());
 			Assert.Equal("", gem.GetAlarmText(4001));
 			gem.Dispose();   // second Dispose is harmless
+
+			// started under a synchronization context that runs nothing yet: Dispose without Stop releases the waiting callback
+			var held = new HeldContext();
+			var prev = SynchronizationContext.Current;
+			gem = new CEZGem300Lib { Port = (short)TestUtil.FreePort(), PassiveMode = 1 };
+			gem.OnEZGemEvent += (p, id, l) => { };
+			SynchronizationContext.SetSynchronizationContext(held);
+			try { Assert.Equal(0, gem.Start()); } finally { SynchronizationContext.SetSynchronizationContext(prev); }
+			Assert.True(TestUtil.WaitUntil(() => held.Posted > 0), "event 10 not posted");
+			var sw = System.Diagnostics.Stopwatch.StartNew();
+			gem.Dispose();
+			Assert.True(sw.ElapsedMilliseconds < 1000, "Dispose took " + sw.ElapsedMilliseconds + " ms");
 		}
 
 		// Start on a port in use fails and frees its handles; Stop refuses; a later Start succeeds.

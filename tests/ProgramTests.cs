@@ -98,8 +98,8 @@ namespace EZGem300CS.Tests
 			}
 		}
 
-		// JOB 3: Stop logs STOPPED and turns the timers off; Exit asks (No keeps the window), then stops
-		// GEM and closes, so the port is free for the next start.
+		// JOB 3: Stop logs STOPPED and turns the timers off; Start again fills the grids and lists once and
+		// turns them on; Exit asks (No keeps the window), then stops GEM and closes, so the port is free.
 		[Fact]
 		public void Job3_StopAndExit()
 		{
@@ -110,6 +110,13 @@ namespace EZGem300CS.Tests
 				Assert.True(w.WaitLog("EZGEM(+) STOPPED"));
 				Assert.False(w.Ui(() => w.Field<Timer>("timerCMS").Enabled || w.Field<Timer>("timer_SubstTracking").Enabled));
 				Assert.True(w.Find<Button>("btnStart").Enabled);
+				w.Click("btnStart");
+				Assert.True(TestUtil.WaitUntil(() => w.Log.Count(l => l.EndsWith("EZGEM(+) STARTED")) == 2));
+				var grids = new[] { "gridLoadPort", "gridCarrier" }.Select(w.Find<DataGridView>).ToList();
+				Assert.Equal("7 2 7 2", w.Ui(() => string.Join(" ", grids.Select(g => g.ColumnCount + " " + g.Rows.Count))));
+				var lists = new[] { "comboObjType", "comboSubstID", "comboSubstLoc", "comboTranState", "comboStateMode", "comboSubstReadResult" };
+				Assert.Equal(new[] { 6, 5, 3, 3, 3, 2 }, lists.Select(n => w.Find<ComboBox>(n).Items.Count).ToArray());
+				Assert.True(w.Ui(() => w.Field<Timer>("timerCMS").Enabled && w.Field<Timer>("timer_SubstTracking").Enabled));
 			}
 			using (var w = new Window())
 			{

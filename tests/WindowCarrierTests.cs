@@ -116,6 +116,7 @@ namespace EZGem300CS.Tests
 				Step(w, "btnDeleteCarrier", "GEM.DeleteCarrier('DEL_1') ->  Result=0", "Carrier ID Deleted.  Port=1, State=0");
 				Cell(w, "gridLoadPort", 0, 2, "");
 				Cell(w, "gridCarrier", 0, 0, "DEL_2");
+				Cell(w, "gridCarrier", 1, 0, "");
 				w.SetText("txtCarrierID_Delete", "NOPE");
 				Step(w, "btnDeleteCarrier", "GEM.DeleteCarrier('NOPE') ->  Result=-");
 				Clear(w);

@@ -139,7 +139,10 @@ namespace EZGem300CS.Tests
 					w.Select("listCtrlJob", 1); w.Select("listCtrlJob", 0);
 					Assert.Equal(s == 6 ? "255" : "3", Text(w, "tb_CtrlJobState"));
 				}
-				Step(w, h, "btn_GetControlJob", "space ctrl job=97", "CtrlJobId=CJ1,PrJobCount =2, AutoStart=1 , State=255", "CtrlJobId=CJ3,PrJobCount =3, AutoStart=0 , State=0");
+				// the dump lists each control job's own process jobs (PY, a host job, with its own AutoStart)
+				Step(w, h, "S16F11 W <L <U4 1> " + string.Format(Job, "PY", "TRUE").Substring(3) + ".", "PrJobID=PY, CarrierCount=1");
+				Step(w, h, "btn_GetControlJob", "space ctrl job=97", "CtrlJobId=CJ1,PrJobCount =2, AutoStart=1 , State=255", "CtrlJobId=CJ3,PrJobCount =3, AutoStart=0 , State=0",
+					"PrJob=PJ2,PPID =", "PrJob=PY,PPID =PP1, AutoStart=1 , StateOfPrJob = 0", "PrJob=PY,strCarrierId =CAR1, strSlotMap=1,2");
 				Step(w, h, "button9", "CtrlJobId=CJ1,PrJobCount =2, AutoStart=1", "CtrlJobId=CJ2,PrJobCount =3, AutoStart=0");
 
 				Step(w, h, "S16F27 W <L <A \"CJ1\"> <U1 4> <L>>.", "CTRLJOBID=CJ1,  COMMAND=4", "Control Job Deleted.  CJobCount=2");

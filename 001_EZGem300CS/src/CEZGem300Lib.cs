@@ -71,6 +71,8 @@ namespace EZGem300CS
 		/// </summary>
 		private unsafe void DestructCEZGem300Lib()
 		{
+			// A callback waiting for the starting thread gives up, as at Stop
+			m_evStop.Set();
 			// Free Handles
 			if (m_hDelHandleForEvent.IsAllocated)
 				m_hDelHandleForEvent.Free();

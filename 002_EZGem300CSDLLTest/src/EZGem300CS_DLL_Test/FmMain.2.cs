@@ -13,6 +13,9 @@ namespace EZGem300CS_DLL_Test
         /// </summary>
         public void InitGrid()
         {
+            // A start after Stop builds both grids again from empty.
+            gridLoadPort.Columns.Clear();
+            gridCarrier.Columns.Clear();
             gridLoadPort.Columns.Add("", "Port#");
             gridLoadPort.Columns.Add("", "Location ID");
             gridLoadPort.Columns.Add("", "Carrier ID");

@@ -423,11 +423,12 @@ namespace EZGem300CS_DLL_Test
                 int nPrJobParam = 0;
                 int stateOfPrjob = 0;
 
-                m_gem.GetPrJob(j, ref strPrJobId, ref strPpid, ref nCarrierCnt, ref nPrAutoStart, ref nPrJobParam);
+                m_gem.GetPrJobInCtrlJob(strCtrlJobId, j, ref strPrJobId);
+                m_gem.GetPrJobInfo(strPrJobId, ref strPpid, ref nCarrierCnt, ref nPrAutoStart, ref nPrJobParam);
 
                 m_gem.GetPrJobState(strPrJobId, ref stateOfPrjob);
 
-                string strLog2 = string.Format("PrJob={0},PPID ={1}, AutoStart={2} , StateOfPrJob = {3}", strPrJobId, strPpid, nAutoStart, stateOfPrjob);
+                string strLog2 = string.Format("PrJob={0},PPID ={1}, AutoStart={2} , StateOfPrJob = {3}", strPrJobId, strPpid, nPrAutoStart, stateOfPrjob);
                 AddGem300Log(strLog2);
 
                 for(int k=0;k<nCarrierCnt;k++)
@@ -857,6 +858,13 @@ namespace EZGem300CS_DLL_Test
             // Substrate Batch Location
             for (int i = 0; i < strLocationBatch.Count(); i++)
                 m_gem.CreateSubstBatchLoc(strLocationBatch[i]);
+
+            // A start after Stop fills the lists again from empty.
+            comboSubstID.Items.Clear();
+            comboSubstLoc.Items.Clear();
+            comboTranState.Items.Clear();
+            comboStateMode.Items.Clear();
+            comboSubstReadResult.Items.Clear();
 
             for(int i=0;i<MAX_SUBSTRATE;i++)
                 comboSubstID.Items.Add(string.Format("SUBST.{0:00}", i+1));

@@ -266,11 +266,10 @@ namespace EZGem300CS_DLL_Test
 				}
 			}
 
-			// The carrier grid is cleared only when no port has a carrier; when there are fewer
-			// carriers than before, rows beyond carrierList.Count keep their old values.
-			if (carrierList.Count == 0)
+			// Rows past the carriers listed are blanked; the carriers fill the rows before them.
+			if (carrierList.Count < this.gridCarrier.RowCount)
 			{
-				for (int viewRow = 0; viewRow < this.gridCarrier.RowCount; viewRow++)
+				for (int viewRow = carrierList.Count; viewRow < this.gridCarrier.RowCount; viewRow++)
 				{
 					for (int viewCol = 0; viewCol < this.gridCarrier.ColumnCount; viewCol++)
 					{
@@ -278,7 +277,7 @@ namespace EZGem300CS_DLL_Test
 					}
 				}
 			}
-			else
+			if (carrierList.Count > 0)
 			{
 				for (int i = 0; i < carrierList.Count; i++)
 				{

@@ -900,6 +900,7 @@ namespace EZGem300CS_DLL_Test
                 InitGrid();
 
                 // for comboObjType: GEM300 Object Type
+                comboObjType.Items.Clear();
                 comboObjType.Items.Add("Carrier");
                 comboObjType.Items.Add("ProcessJob");
                 comboObjType.Items.Add("ControlJob");
