@@ -324,9 +324,7 @@ EZ_API int32_t EZ300SetLogFile(CEZGem300 *g, const char *path) {
 }
 static int outStr(char *buf, const std::string &s) {
 	if (!buf) return ERR_INVALID_PARAM;
-	size_t n = std::min<size_t>(s.size(), EZ_BUF - 1);
-	memcpy(buf, s.data(), n); buf[n] = 0;
-	return (int)n;
+	put(buf, s); return (int)std::min<size_t>(s.size(), EZ_BUF - 1);
 }
 EZ_API int32_t EZ300GetCurLogFile(CEZGem300 *g, char *buf) { G(ERR_INVALID_OBJECT); return outStr(buf, g->logPath); }
 EZ_API void EZ300EnableLog(CEZGem300 *g) { GV; g->logOn = true; }

@@ -7,13 +7,6 @@
 #define LOCK if (!p) return ERR_INVALID_OBJECT; std::lock_guard<std::recursive_mutex> lk(p->mu); E30 &e = p->e30; (void)e;
 #define LOCKV if (!p) return; std::lock_guard<std::recursive_mutex> lk(p->mu); E30 &e = p->e30; (void)e;
 
-static void put(char *buf, const std::string &s)
-{
-	if (!buf) return;
-	size_t n = std::min(s.size(), (size_t)EZ_BUF - 1);
-	memcpy(buf, s.data(), n); buf[n] = 0;
-}
-static std::string str(const char *s) { return s ? s : ""; }
 static const Item &sub(const Item &it, size_t k)   // sub item k, or an empty item
 {
 	static const Item nil;

@@ -7,11 +7,7 @@
 typedef E40::PrJob PJ; typedef E40::CtrlJob CJ; typedef E40::Req RQ;
 enum { ERRC_UNKNOWN = 3, ERRC_INVALID = 7, ERRC_INUSE = 11, ERRC_PARAM = 12, ERRC_BUSY = 15 };  // E5 ERRCODEs
 
-static std::string S(const char *c) { return c ? c : ""; }
-static int out(char *d, const std::string &s) {
-	if (d) { size_t n = std::min(s.size(), (size_t)EZ_BUF - 1); memcpy(d, s.data(), n); d[n] = 0; }
-	return 0;
-}
+static int out(char *d, const std::string &s) { put(d, s); return 0; }
 static void put(int32_t *d, int v) { if (d) *d = v; }
 static std::vector<std::string> split(const std::string &s, char c) {
 	std::vector<std::string> v; size_t b = 0;
@@ -184,9 +180,9 @@ bool e40_on_msg(CEZGem300 *g, int msgId, Msg &m) {
 // ---- process jobs ----
 EZ_API int32_t EZ300CreatePrJob(CEZGem300 *p, const char *id, int32_t autostart, const char *carriers, const char *slots, const char *ppid) {
 	LOCK;
-	PJ j; j.id = S(id); j.ppid = S(ppid); j.autostart = autostart > 0 ? 1 : 0;
-	auto cs = split(S(carriers), ','); auto ss = split(S(slots), ';');   // slots per carrier with ';', else the same for each
-	for (size_t k = 0; k < cs.size(); k++) j.carriers.push_back({cs[k], ss.size() == cs.size() ? ss[k] : S(slots)});
+	PJ j; j.id = str(id); j.ppid = str(ppid); j.autostart = autostart > 0 ? 1 : 0;
+	auto cs = split(str(carriers), ','); auto ss = split(str(slots), ';');   // slots per carrier with ';', else the same for each
+	for (size_t k = 0; k < cs.size(); k++) j.carriers.push_back({cs[k], ss.size() == cs.size() ? ss[k] : str(slots)});
 	int rc = newPrJob(p, j);
 	if (rc == 0) ez_event(p, 1809, 0);
 	return rc;
@@ -205,47 +201,47 @@ EZ_API int32_t EZ300GetPrJob(CEZGem300 *p, int32_t idx, char *id, char *ppid, in
 	return info(&p->e40.prJobs[idx], ppid, carriers, autostart, params);
 }
 EZ_API int32_t EZ300GetPrJobInfo(CEZGem300 *p, const char *id, char *ppid, int32_t *carriers, int32_t *autostart, int32_t *params) {
-	LOCK; return info(pj(p, S(id)), ppid, carriers, autostart, params);
+	LOCK; return info(pj(p, str(id)), ppid, carriers, autostart, params);
 }
 EZ_API int32_t EZ300GetPrJobCarrier(CEZGem300 *p, const char *id, int32_t idx, char *carrier, char *slots) {
-	LOCK; PJ *j = pj(p, S(id));
+	LOCK; PJ *j = pj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	if (idx < 0 || idx >= (int)j->carriers.size()) return ERR_INVALID_PARAM;
 	out(carrier, j->carriers[idx].first); return out(slots, j->carriers[idx].second);
 }
 EZ_API int32_t EZ300GetPrJobParam(CEZGem300 *p, const char *id, int32_t idx, char *name, char *value) {
-	LOCK; PJ *j = pj(p, S(id));
+	LOCK; PJ *j = pj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	if (idx < 0 || idx >= (int)j->params.size()) return ERR_INVALID_PARAM;
 	out(name, j->params[idx].first); return out(value, j->params[idx].second);
 }
 EZ_API int32_t EZ300AddPrJobParam(CEZGem300 *p, const char *id, const char *name, const char *value) {
-	LOCK; PJ *j = pj(p, S(id));
+	LOCK; PJ *j = pj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
-	if (S(name).empty()) return ERR_INVALID_PARAM;
-	for (auto &pr : j->params) if (pr.first == S(name)) { pr.second = S(value); return 0; }
-	j->params.push_back({S(name), S(value)});
+	if (str(name).empty()) return ERR_INVALID_PARAM;
+	for (auto &pr : j->params) if (pr.first == str(name)) { pr.second = str(value); return 0; }
+	j->params.push_back({str(name), str(value)});
 	return 0;
 }
 EZ_API int32_t EZ300GetPrJobRecipeMethod(CEZGem300 *p, const char *id, int32_t *method) {
-	LOCK; PJ *j = pj(p, S(id));
+	LOCK; PJ *j = pj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	put(method, j->recipeMethod); return 0;
 }
 EZ_API int32_t EZ300GetPrJobState(CEZGem300 *p, const char *id, int32_t *state) {
-	LOCK; PJ *j = pj(p, S(id));
+	LOCK; PJ *j = pj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	put(state, j->state); return 0;
 }
 EZ_API int32_t EZ300SetPrJobState(CEZGem300 *p, const char *id, int32_t state) {
-	LOCK; PJ *j = pj(p, S(id));
+	LOCK; PJ *j = pj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	if ((state < 0 || state > 10) && state != 255) return ERR_INVALID_PARAM;   // PRJOB_STATE
 	j->state = state; return 0;
 }
 EZ_API int32_t EZ300DeletePrJob(CEZGem300 *p, const char *id) {
 	LOCK; auto &t = p->e40.prJobs;
-	auto it = std::find_if(t.begin(), t.end(), [&](const PJ &j) { return j.id == S(id); });
+	auto it = std::find_if(t.begin(), t.end(), [&](const PJ &j) { return j.id == str(id); });
 	if (it == t.end()) return ERR_NOT_FOUND;
 	p->e40.lastDeleted = it->id; t.erase(it); return 0;
 }
@@ -288,7 +284,7 @@ EZ_API int32_t EZ300GetPrJobCommand(CEZGem300 *p, int32_t msgId, char *id, char 
 EZ_API int32_t EZ300SetPrJobErrorCode(CEZGem300 *p, int32_t msgId, const char *id, int32_t code, const char *text) {
 	LOCK; RQ *r = rq(p, msgId);
 	if (!r) return ERR_INVALID_MSGID;
-	r->errors.push_back({code, S(text)}); return 0;
+	r->errors.push_back({code, str(text)}); return 0;
 }
 // S16F12 / S16F16 / S16F24 / S16F26 as the request was
 EZ_API int32_t EZ300ReplyHostSetPrJob(CEZGem300 *p, int32_t msgId) {
@@ -317,7 +313,7 @@ EZ_API int32_t EZ300ReplyPrJobCommand(CEZGem300 *p, int32_t msgId) {
 
 // ---- control jobs ----
 EZ_API int32_t EZ300CreateCtrlJob(CEZGem300 *p, const char *id, const char *prjobs, int32_t autostart) {
-	LOCK; CJ j; j.id = S(id); j.prJobs = split(S(prjobs), ','); j.autostart = autostart > 0 ? 1 : 0;
+	LOCK; CJ j; j.id = str(id); j.prJobs = split(str(prjobs), ','); j.autostart = autostart > 0 ? 1 : 0;
 	int rc = newCtrlJob(p, j);
 	if (rc == 0) ez_event(p, 1909, 0);
 	return rc;
@@ -331,17 +327,17 @@ EZ_API int32_t EZ300GetCtrlJob(CEZGem300 *p, int32_t idx, char *id, int32_t *prJ
 	out(id, j.id); put(prJobs, (int)j.prJobs.size()); put(autostart, j.autostart); return 0;
 }
 EZ_API int32_t EZ300GetCtrlJobInfo(CEZGem300 *p, const char *id, int32_t *prJobs, int32_t *autostart) {
-	LOCK; CJ *j = cj(p, S(id));
+	LOCK; CJ *j = cj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	put(prJobs, (int)j->prJobs.size()); put(autostart, j->autostart); return 0;
 }
 EZ_API int32_t EZ300GetCtrlJobState(CEZGem300 *p, const char *id, int32_t *state) {
-	LOCK; CJ *j = cj(p, S(id));
+	LOCK; CJ *j = cj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	put(state, j->state); return 0;
 }
 EZ_API int32_t EZ300SetCtrlJobState(CEZGem300 *p, const char *id, int32_t state) {
-	LOCK; CJ *j = cj(p, S(id));
+	LOCK; CJ *j = cj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	if ((state < 0 || state > 5) && state != 255) return ERR_INVALID_PARAM;   // CTRLJOB_STATE
 	j->state = state; return 0;
@@ -352,21 +348,21 @@ static int delCtrlJob(CEZGem300 *p, const std::string &id) {
 	if (it == t.end()) return ERR_NOT_FOUND;
 	t.erase(it); return 0;
 }
-EZ_API int32_t EZ300DeleteCtrlJob(CEZGem300 *p, const char *id) { LOCK; return delCtrlJob(p, S(id)); }
+EZ_API int32_t EZ300DeleteCtrlJob(CEZGem300 *p, const char *id) { LOCK; return delCtrlJob(p, str(id)); }
 EZ_API int32_t EZ300DeleteAllCtrlJob(CEZGem300 *p) { LOCK; p->e40.ctrlJobs.clear(); return 0; }
 EZ_API int32_t EZ300GetPrJobInCtrlJob(CEZGem300 *p, const char *id, int32_t idx, char *prjob) {
-	LOCK; CJ *j = cj(p, S(id));
+	LOCK; CJ *j = cj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	if (idx < 0 || idx >= (int)j->prJobs.size()) return ERR_INVALID_PARAM;
 	return out(prjob, j->prJobs[idx]);
 }
 EZ_API int32_t EZ300GetCtrlJobMtrlOutMapCount(CEZGem300 *p, const char *id, int32_t *count) {
-	LOCK; CJ *j = cj(p, S(id));
+	LOCK; CJ *j = cj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	put(count, (int)j->mtrlOut.size()); return 0;
 }
 EZ_API int32_t EZ300GetCtrlJobMtrlOutInfo(CEZGem300 *p, const char *id, int32_t idx, char *srcCarrier, char *srcSlots, char *dstCarrier, char *dstSlots) {
-	LOCK; CJ *j = cj(p, S(id));
+	LOCK; CJ *j = cj(p, str(id));
 	if (!j) return ERR_NOT_FOUND;
 	if (idx < 0 || idx >= (int)j->mtrlOut.size()) return ERR_INVALID_PARAM;
 	auto &o = j->mtrlOut[idx]; o.resize(4);

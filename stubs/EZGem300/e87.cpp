@@ -10,8 +10,6 @@ static const char *kActions[] = { "ProceedWithCarrier", "CancelCarrier", "Cancel
 	"ReserveAtPort", "CancelReservationAtPort", "CancelAllCarrierOut", "CancelCarrierNotification", "CancelCarrierOut",
 	"CarrierIn", "CarrierNotification", "CarrierOut", "CarrierRelease" };
 
-static void put(char *b, const std::string &s) { if (b) { size_t n = std::min(s.size(), (size_t)EZ_BUF - 1); memcpy(b, s.data(), n); b[n] = 0; } }
-static std::string str(const char *s) { return s ? s : ""; }
 static int64_t ival(const Item &it, size_t k = 0) { return (it.fmt != F_L && it.fmt != F_A && it.count() > k) ? it.i(k) : 0; }
 // a state change: the event for the app and S6F11 with the event number as CEID
 static void raise(CEZGem300 *g, int ev, int port, int st) { ez_event(g, ev, port * 1000 + st); e30_send_event(g, ev); }

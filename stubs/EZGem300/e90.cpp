@@ -6,7 +6,6 @@
 #define LOCK if (!p) return ERR_INVALID_OBJECT; std::lock_guard<std::recursive_mutex> lk(p->mu); E90 &e = p->e90; (void)e
 typedef std::vector<std::string> Strs;
 
-static void put(char *buf, const std::string &s) { if (buf) { strncpy(buf, s.c_str(), EZ_BUF - 1); buf[EZ_BUF - 1] = 0; } }
 static std::string join(const Strs &v, const char *sep = ",") { std::string r; for (size_t i = 0; i < v.size(); i++) r += (i ? sep : "") + v[i]; return r; }
 static Strs split(const std::string &s) {
 	Strs r; size_t b = 0;

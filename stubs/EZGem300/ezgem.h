@@ -2,6 +2,8 @@
 #pragma once
 #include "secs.h"
 #include <map>
+#include <algorithm>
+#include <cstring>
 #include <set>
 #include <deque>
 #include <mutex>
@@ -12,6 +14,9 @@
 
 #define EZ_API extern "C" __attribute__((visibility("default")))
 enum { EZ_BUF = 4096 };    // size of every string buffer the wrapper hands in for an out string
+// an out string: s copied into the wrapper's buffer, cut to fit (nothing when there is no buffer)
+inline void put(char *buf, const std::string &s) { if (buf) { size_t n = std::min(s.size(), (size_t)EZ_BUF - 1); memcpy(buf, s.data(), n); buf[n] = 0; } }
+inline std::string str(const char *s) { return s ? s : ""; }   // an in string, null as empty
 
 // Error codes (the wrapper's EZ300_ERROR has the same values).
 enum { ERR_OK = 0, ERR_INVALID_OBJECT = -1, ERR_EXCEPTION = -2, ERR_INVALID_FORMAT = -3,
