@@ -65,21 +65,15 @@ namespace EZGem300CS
 
 		#region M: DestructCEZGem300Lib()...
 		/// <summary>
-		/// Runs only from Dispose(true). The pinned handles for the event and message delegates are
-		/// freed first. Then the driver's event handler is reset before the object is deleted, and
-		/// m_pGem is set to null so a second Dispose skips the delete.
+		/// Runs only from Dispose(true). The driver's event handler is reset before the object is
+		/// deleted, and m_pGem is set to null so a second Dispose skips the delete. The pinned
+		/// handles for the event and message delegates are freed after that, when no callback can
+		/// reach them.
 		/// </summary>
 		private unsafe void DestructCEZGem300Lib()
 		{
 			// A callback waiting for the starting thread gives up, as at Stop
 			m_evStop.Set();
-			// Free Handles
-			if (m_hDelHandleForEvent.IsAllocated)
-				m_hDelHandleForEvent.Free();
-			// The IsAllocated checks make this safe to reach after Stop, which has already freed
-			// both handles.
-			if (m_hDelHandleForMsg.IsAllocated)
-				m_hDelHandleForMsg.Free();
 
 			// Release Driver
 			if (m_pGem != null)
@@ -92,6 +86,14 @@ namespace EZGem300CS
 				// result instead of touching freed memory.
 				m_pGem		= null;
 			}
+
+			// Free Handles
+			if (m_hDelHandleForEvent.IsAllocated)
+				m_hDelHandleForEvent.Free();
+			// The IsAllocated checks make this safe to reach after Stop, which has already freed
+			// both handles.
+			if (m_hDelHandleForMsg.IsAllocated)
+				m_hDelHandleForMsg.Free();
 		}
 		#endregion
 
@@ -315,16 +317,16 @@ namespace EZGem300CS
 			}
 
 			m_evStop.Set();
+			// The driver is stopped first, so no late callback reaches a released delegate.
+			Int32 EZ300Error = Util.EZ300Stop(m_pGem);
 			// Free Handles
 			m_hDelHandleForEvent.Free();
-			// The delegate handles are released and collected before the driver is stopped and
-			// m_bStarted is cleared.
 			m_hDelHandleForMsg.Free();
 
 			System.GC.Collect(); // need to do this to be sure the delegates are freed
 			m_bStarted = 0;
 			// The driver's stop result is returned as is.
-			return Util.EZ300Stop(m_pGem);
+			return EZ300Error;
 		}
 
 		// Go to online remote
@@ -774,11 +776,12 @@ namespace EZGem300CS
 			Int32 RPTID, // Report ID
 			Int32[] VID)  // Array of Variable ID(VID)
 		{
+			int* pArray = null;
 			try{
 				if (m_pGem != null){
 					// The scratch buffer is 1020 bytes, which holds 255 ints (1020 / 4). The
 					// driver's return value says how many of them are copied into VID.
-					int* pArray = (int*)Marshal.AllocHGlobal(1020);
+					pArray = (int*)Marshal.AllocHGlobal(1020);
 		
 					int nSize = Util.EZ300GetReport(m_pGem, RPTID, pArray);
 
@@ -788,8 +791,7 @@ namespace EZGem300CS
 						// ERR_EXCEPTION.
 						VID[i] = *(pArray + i);
 					}
-					// The buffer is freed only on the normal path. An exception before this line
-					// skips the free.
+					// An exception before this line leaves the free to the catch below.
 					Marshal.FreeHGlobal((IntPtr)pArray); pArray = null;
 					return nSize;
 				}
@@ -798,6 +800,7 @@ namespace EZGem300CS
 				}
 			}
 			catch(Exception e){
+				if (pArray != null) Marshal.FreeHGlobal((IntPtr)pArray);
 				Console.WriteLine("GetReport() : Exception=" + e.Message);
 				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
 			}
@@ -807,10 +810,11 @@ namespace EZGem300CS
 			Int32 CEID, // Custom Event ID
 			Int32[] RPTID)  // Report ID
 		{
+			int* pArray = null;
 			try{
 				if (m_pGem != null){
 					// Same 255-int (1020-byte) scratch buffer as GetReport.
-					int* pArray = (int*)Marshal.AllocHGlobal(1020);
+					pArray = (int*)Marshal.AllocHGlobal(1020);
 
 					int nSize = Util.EZ300GetEventReport(m_pGem, CEID, pArray);
 
@@ -826,6 +830,7 @@ namespace EZGem300CS
 				}
 			}
 			catch(Exception e){
+				if (pArray != null) Marshal.FreeHGlobal((IntPtr)pArray);
 				Console.WriteLine("GetEventReport() : Exception=" + e.Message);
 				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
 			}
@@ -1601,17 +1606,16 @@ namespace EZGem300CS
 
 		public unsafe Int32 GetMsgHead(Int32 lMsgId, Byte[] pnHeadBuff)
 		{
-			Byte *pTempBuff;
+			Byte *pTempBuff = null;
 
 			Int32 lSize;
 			Int32 lCnt;
 
 			try{
 				if (m_pGem != null){
-					// The scratch buffer is sized from the caller's array. The header call passes
-					// no capacity, so the array must be at least as large as the header the driver
-					// writes.
-					pTempBuff = (byte *)Marshal.AllocHGlobal(pnHeadBuff.Length);
+					// The header call passes no capacity, so the scratch buffer holds at least the
+					// whole 10-byte header the driver writes; a shorter array then throws below.
+					pTempBuff = (byte *)Marshal.AllocHGlobal(Math.Max(pnHeadBuff.Length, 10));
 					lSize = Util.EZ300GetMsgHead(m_pGem, lMsgId, pTempBuff);
 
 					for (lCnt = 0; lCnt < lSize; lCnt++) {
@@ -1625,6 +1629,7 @@ namespace EZGem300CS
 				}
 			}
 			catch(Exception e){
+				if (pTempBuff != null) Marshal.FreeHGlobal((IntPtr)pTempBuff);
 				Console.WriteLine("GetMsgHead() : Exception=" + e.Message);
 				return (Int32)EZ300_ERROR.ERR_EXCEPTION;
 			}
