@@ -104,8 +104,8 @@ namespace EZGem300CS.Tests
 			}
 		}
 
-		// JOB 12: S7F19 -> S7F20 with PPID1-4; S7F17 -> empty S7F18 and the PPID logged; S1F15 ->
-		// S1F16 and HOST OFFLINE.
+		// JOB 12: S7F19 -> S7F20 with PPID1-4; S7F17 -> empty S7F18 and the PPID logged; S1F5 ->
+		// empty S1F6; S1F15 -> S1F16 and HOST OFFLINE.
 		[Fact]
 		public void Job12_ProcessProgramsAndOffline()
 		{
@@ -119,6 +119,9 @@ namespace EZGem300CS.Tests
 				r = host.WaitFor("<< S7F18");
 				Assert.True(r != null && r.Replace(" ", "").Contains("<L[0]>"), host.Output);
 				Logged(w, "RECIPE_9");
+				host.Send("S1F5 W <B 0x01>.");
+				r = host.WaitFor("<< S1F6");
+				Assert.True(r != null && r.Replace(" ", "").Contains("<L[0]>"), host.Output);
 				host.Send("S1F15 W.");
 				Assert.NotNull(host.WaitFor("<< S1F16"));
 				Logged(w, "CONTROL STATE = HOST OFFLINE");

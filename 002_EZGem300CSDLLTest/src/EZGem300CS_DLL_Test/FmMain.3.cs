@@ -635,7 +635,6 @@ namespace EZGem300CS_DLL_Test
                     else if (pData.nType == 1005)
                     {
                         m_gem.SendAlarmReport(pData.nID, (short)0); // Alarm Cleared
-                        m_gem.SendAlarmReport(pData.nID, (short)0); // Alarm Cleared
 
                         int nstate = m_gem.GetAlarmState(pData.nID);
                         if (nstate == 1)
@@ -796,7 +795,7 @@ namespace EZGem300CS_DLL_Test
 
                     listSubstrate.Items.Add(string.Format("{0,-10} {1,-15} {2,-10} {3,-10} {4,-10}", strSubstrateID, strSubstLocation, strSubstrateState,strProcState , strReadState));
 
-                    if (comboSubstID.FindString(strSubstrateID) < 0)
+                    if (comboSubstID.FindStringExact(strSubstrateID) < 0)
                         comboSubstID.Items.Add(strSubstrateID);
                     
                 }

@@ -62,9 +62,8 @@ namespace EZGem300CS_DLL_Test
 			string szAttrNames = "";
 			long count = m_gem.GetAttrName(szObjType, ref szAttrNames);
 			AddGem300Log(String.Format("GetAttrName({0}) -> Count={1}", szObjType, count));
-			// A negative count leaves the old attribute list in place, yet the names are still
-			// split and added below, so a failure can append to stale entries.
-			if (count >= 0) comboAttr.Items.Clear();
+			// The list is emptied even when the count is negative, so no stale entries stay.
+			comboAttr.Items.Clear();
 			// An empty szAttrNames splits into one empty string, so one blank attribute entry is
 			// logged and added.
 			string[] strAttrNames = szAttrNames.Split(',');

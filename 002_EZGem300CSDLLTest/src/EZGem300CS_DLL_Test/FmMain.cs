@@ -578,7 +578,7 @@ namespace EZGem300CS_DLL_Test
 
             m_gem.GetMsgInfo(lMsgId, ref nStrm, ref nFunc, ref nWBit, ref nObjId);
 
-            // Automatic replies for S7F17, S7F19 and S3F17 are turned off in GemStart, so these
+            // Automatic replies for S7F17, S7F19, S3F17 and S1F5 are turned off in GemStart, so these
             // branches build or reset the responses themselves. Removing a branch leaves that
             // message without a reply.
             if (nStrm == 7 && nFunc == 17)
@@ -617,6 +617,19 @@ namespace EZGem300CS_DLL_Test
             else if (nStrm == 1 && nFunc == 15)
             {
                 m_gem.ResetMsgReceived(lMsgId);
+            }
+            else if (nStrm == 1 && nFunc == 5)
+            {
+                // No status form is defined here, so the S1F6 reply is an empty list.
+                if (nWBit == 1)
+                {
+                    lMsgId = m_gem.CreateReplyMsg(lMsgId);
+                    m_gem.OpenListItem(lMsgId);
+                    m_gem.CloseListItem(lMsgId);
+                    m_gem.SendMsg(lMsgId);
+                }
+                else
+                    m_gem.CloseMsg(lMsgId);
             }
             else if (nStrm == 7 && nFunc == 19)
             {
@@ -782,7 +795,7 @@ namespace EZGem300CS_DLL_Test
             m_gem.SetSVIDValue(2112, "1,0,1,0");
 
             m_gem.AddSVID(2113, "SV_2113", "U1 ARRAY", "");
-            m_gem.SetSVIDValue(2113, "100,200,300");
+            m_gem.SetSVIDValue(2113, "100,200,250");
 
             m_gem.AddSVID(2114, "SV_2114", "U2 ARRAY", "");
             m_gem.SetSVIDValue(2114, "2000,3000,4000");
