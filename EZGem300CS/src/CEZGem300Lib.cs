@@ -396,7 +396,7 @@ namespace EZGem300CS
 		{
 			try{
 				if (m_pGem != null){
-					Int32 EZ300Error = Util.EZ300SendEventReportEx(m_pGem, CEID, (Int32) nTransactionID);
+					Int32 EZ300Error = Util.EZ300SendEventReportEx(m_pGem, CEID, nTransactionID);
 					return EZ300Error;
 				}
 				else{
@@ -557,8 +557,7 @@ namespace EZGem300CS
 			try{
 				if (m_pGem != null)
 				{
-					// The cast to UInt32 is a no-op because the parameter is already UInt32.
-					Util.EZ300SetMaxSpoolCount(m_pGem, (UInt32) nMaxSpoolCount);
+					Util.EZ300SetMaxSpoolCount(m_pGem, nMaxSpoolCount);
 				}
 			}
 			catch (Exception e){
@@ -590,7 +589,7 @@ namespace EZGem300CS
 			try{
 				if (m_pGem != null)
 				{
-					Util.EZ300SetMaxSpoolTransmitCount(m_pGem, (UInt32) nMaxSpoolTransmit);
+					Util.EZ300SetMaxSpoolTransmitCount(m_pGem, nMaxSpoolTransmit);
 				}
 			}
 			catch (Exception e){
@@ -1356,7 +1355,7 @@ namespace EZGem300CS
 					Count = Util.EZ300GetU4Item(m_pGem, lMsgId, Buff);
 
 					for(int i = 0;i < Count;i++){
-						pnValue[i] = (UInt32) (*(Buff + i));
+						pnValue[i] = *(Buff + i);
 					}
 					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
 					return Count;
@@ -1444,7 +1443,7 @@ namespace EZGem300CS
 					Count = Util.EZ300GetU8Item(m_pGem, lMsgId, Buff);
 
 					for(int i = 0;i < Count;i++) {
-						pnValue[i] = (UInt64) (*(Buff + i));
+						pnValue[i] = *(Buff + i);
 					}
 					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
 					return Count;
@@ -1486,7 +1485,7 @@ namespace EZGem300CS
 					Count = Util.EZ300GetF4Item(m_pGem, lMsgId, Buff);
 
 					for(int i = 0;i < Count;i++) {
-						pnValue[i] = (Single)(*(Buff + i));
+						pnValue[i] = *(Buff + i);
 					}
 					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
 					return Count;
@@ -1530,7 +1529,7 @@ namespace EZGem300CS
 					Count = Util.EZ300GetF8Item(m_pGem, lMsgId, Buff);
 
 					for(int i = 0;i < Count;i++) {
-						pnValue[i] = (Double)(*(Buff + i));
+						pnValue[i] = *(Buff + i);
 					}
 					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
 					return Count;
@@ -1670,7 +1669,7 @@ namespace EZGem300CS
 		{
 			try{
 				if (m_pGem != null){
-					Util.EZ300SetFormatCheck(m_pGem, (short) bEnabled);
+					Util.EZ300SetFormatCheck(m_pGem, bEnabled);
 				}
 			}
 			catch(Exception e){
@@ -1749,7 +1748,7 @@ namespace EZGem300CS
 					Size	= pnValue.Length;
 					Buff	= (byte *)Marshal.AllocHGlobal(Size);
 					for(int i = 0;i < Size; i++){
-						*(byte *)(Buff + i) = (byte) (pnValue[i] ? 1 : 0);
+						*(Buff + i) = (byte) (pnValue[i] ? 1 : 0);
 					}
 					Int32 EZ300Error = Util.EZ300AddBoolItem(m_pGem, lMsgId, Buff, Size);
 					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
@@ -1914,7 +1913,7 @@ namespace EZGem300CS
 					Size	= pnValue.Length;
 					Buff	= (uint*)Marshal.AllocHGlobal(Size*4);
 					for(int i = 0;i < Size; i++){
-						*(Buff + i) = (UInt32) pnValue[i];
+						*(Buff + i) = pnValue[i];
 					}
 					Int32 EZ300Error = Util.EZ300AddU4Item(m_pGem, lMsgId, Buff, Size);
 					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
@@ -1968,7 +1967,7 @@ namespace EZGem300CS
 					Size	= pnValue.Length;
 					Buff	= (ulong*)Marshal.AllocHGlobal(Size*8);
 					for(int i = 0;i < Size; i++){
-						*(Buff + i) = (UInt64) pnValue[i];
+						*(Buff + i) = pnValue[i];
 					}
 					Int32 EZ300Error = Util.EZ300AddU8Item(m_pGem, lMsgId, Buff, Size);
 					Marshal.FreeHGlobal((IntPtr)Buff); Buff = null;
@@ -4466,9 +4465,9 @@ namespace EZGem300CS
 		#region M: Dispose(CE)...
 		// Releases the native driver when called with true.
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool t){
-			// Native memory is released only when t is true. A false argument does nothing.
-			if (t){
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing){
+			// Native memory is released only when disposing is true. A false argument does nothing.
+			if (disposing){
 				DestructCEZGem300Lib();
 			}
 		}

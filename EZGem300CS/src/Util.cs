@@ -172,7 +172,6 @@ namespace EZGem300CS
 		[DllImport(L, CallingConvention = CC)] public static extern void EZ300SetMaxSpoolCount(CEZGem300* p, UInt32 a);
 		[DllImport(L, CallingConvention = CC)] public static extern void EZ300SetMaxSpoolTransmitCount(CEZGem300* p, UInt32 a);
 		[DllImport(L, CallingConvention = CC)] public static extern Int32 EZ300SetTimeFormat(CEZGem300* p, Int16 a);
-		// new entries
 		[DllImport(L, CallingConvention = CC)] public static extern void EZ300SetEventHandler(CEZGem300* p, IntPtr a, IntPtr b);
 		[DllImport(L, CallingConvention = CC)] public static extern Int32 EZ300Start(CEZGem300* p);
 		[DllImport(L, CallingConvention = CC)] public static extern Int32 EZ300GetNextEvent(CEZGem300* p, ref Int16 a, ref Int32 b);
