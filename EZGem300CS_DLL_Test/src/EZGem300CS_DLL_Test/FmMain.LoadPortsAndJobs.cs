@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using EZGem300CS;
 using util;
+using GEM300DEFINE;
 
 namespace EZGem300CS_DLL_Test
 {
@@ -56,9 +57,7 @@ namespace EZGem300CS_DLL_Test
             // handle is not yet created or already disposed.
             this.Invoke((MethodInvoker)(() =>
             {
-                string strLog1 = "";
-                strLog1 = System.DateTime.Now.ToString("MM-dd HH:mm:ss");
-                listLog.Items.Add(string.Format("{0} {1}", strLog1, strLog));
+                listLog.Items.Add(string.Format("{0} {1}", System.DateTime.Now.ToString("MM-dd HH:mm:ss"), strLog));
                 // Keeps at most the 50 newest lines; the oldest lines are dropped first.
                 while (listLog.Items.Count > 50)
                 {
@@ -124,7 +123,7 @@ namespace EZGem300CS_DLL_Test
 
         private void btnAlarmClear_Click(object sender, EventArgs e)
         {
-            m_gem.SendAlarmReport((int)4001, (short)0);
+            m_gem.SendAlarmReport(4001, 0);
         }
 
         private void btnProcessStart_Click(object sender, EventArgs e)
@@ -176,7 +175,7 @@ namespace EZGem300CS_DLL_Test
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
             // Sends transfer state 3 directly, without going through cb_TransferState.
-            m_gem.SetTransferState(nPortID, 3);
+            m_gem.SetTransferState(nPortID, TRANSFER_STATE.READY_TO_LOAD);
         }
 
         private void btn_SetTransferState_Click(object sender, EventArgs e)
@@ -209,7 +208,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetClampState(nPortID, (int)1);
+            m_gem.SetClampState(nPortID, CLAMP.CLAMPED);
         }
 
         private void btn_Unclamped_Click(object sender, EventArgs e)
@@ -217,7 +216,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetClampState(nPortID, (int)0);
+            m_gem.SetClampState(nPortID, CLAMP.UNCLAMPED);
         }
 
         private void btn_CarrierIdRead_Click(object sender, EventArgs e)
@@ -247,7 +246,7 @@ namespace EZGem300CS_DLL_Test
 
             // 2 = ID verification OK and 3 = mismatch, matching the values used in the host-driven
             // handlers below.
-            m_gem.SetCarrierIDStatus(nPortID, strCarrierId, 2);      //id verification = ok
+            m_gem.SetCarrierIDStatus(nPortID, strCarrierId, CARRIERID_STATE.VERIFY_OK);      //id verification = ok
 
         }
 
@@ -257,7 +256,7 @@ namespace EZGem300CS_DLL_Test
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
             string strCarrierId = tb_carrierid.Text;
-            m_gem.SetCarrierIDStatus(nPortID, strCarrierId, 3);      //id verification = mismatch
+            m_gem.SetCarrierIDStatus(nPortID, strCarrierId, CARRIERID_STATE.VERIFY_FAIL);      //id verification = mismatch
         }
 
         private void btn_CarrierDocked_Click(object sender, EventArgs e)
@@ -265,7 +264,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetDockState(nPortID, 1);
+            m_gem.SetDockState(nPortID, CARRIER_DOCK.DOCK);
         }
 
         private void btn_CarrierUndocked_Click(object sender, EventArgs e)
@@ -273,7 +272,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetDockState(nPortID, 0);
+            m_gem.SetDockState(nPortID, CARRIER_DOCK.UNDOCK);
         }
 
         private void btn_CarrierDoorOpen_Click(object sender, EventArgs e)
@@ -281,7 +280,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetDoorState(nPortID, 1);
+            m_gem.SetDoorState(nPortID, CARRIER_DOOR.OPEN);
         }
 
         private void btn_CarrierDoorClosed_Click(object sender, EventArgs e)
@@ -289,7 +288,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetDoorState(nPortID, 0);
+            m_gem.SetDoorState(nPortID, CARRIER_DOOR.CLOSE);
         }
 
         private void btn_CarrierSlotMapRead_Click(object sender, EventArgs e)
@@ -315,7 +314,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetSlotMapStatus(nPortID, strCarrierId, 2);      //slotmap verification = ok
+            m_gem.SetSlotMapStatus(nPortID, strCarrierId, SLOTMAP_STATUS.VERIFY_OK);      //slotmap verification = ok
         }
 
         private void btn_SlotMapVerifyNG_Click(object sender, EventArgs e)
@@ -324,7 +323,7 @@ namespace EZGem300CS_DLL_Test
             int nPortID = 0;
             if (m_radioLoadPort1.Checked) nPortID = 1;
             if (m_radioLoadPort2.Checked) nPortID = 2;
-            m_gem.SetSlotMapStatus(nPortID, strCarrierId, 3);      //slotmap verification = mismatch
+            m_gem.SetSlotMapStatus(nPortID, strCarrierId, SLOTMAP_STATUS.VERIFY_FAIL);      //slotmap verification = mismatch
         }
 
 
@@ -344,16 +343,16 @@ namespace EZGem300CS_DLL_Test
             int nPrJobCount = m_gem.GetPrJobCount();
 
             int nCarrierCount = 0;
+            int nAutoStart = 0;
             int nParamCount = 0;
-            int nPrRecipeMethod = 0;
             string strPRJobID = "";
-            string strCarrierID = "";
+            string strPPID = "";
 
             for (int i = 0; i < nPrJobCount; i++)
             {
                 // Only the job ID is shown. The other out values are overwritten on each pass and
                 // not used.
-                m_gem.GetPrJob(i, ref strPRJobID, ref strCarrierID, ref nCarrierCount, ref nParamCount, ref nPrRecipeMethod);
+                m_gem.GetPrJob(i, ref strPRJobID, ref strPPID, ref nCarrierCount, ref nAutoStart, ref nParamCount);
                 listPRJob.Items.Add(strPRJobID);
             }
         }
@@ -397,15 +396,14 @@ namespace EZGem300CS_DLL_Test
             int nParamCount = 0;
             int nRecipeMethod = 0;
 
-            string strCarrierID = "";
-            string strContentMap = "";
-            string nParamName = "";
-            string nParamValue = "";
+            string strPPID = "";
+            string strParamName = "";
+            string strParamValue = "";
             string strParam = "";
 
             // A negative return means the job could not be read; nParamCount is only trusted after
             // this check passes.
-            if( m_gem.GetPrJobInfo(strPRJOB, ref strCarrierID, ref nCarrierCount,ref nRecipeMethod, ref nParamCount ) < 0 )
+            if( m_gem.GetPrJobInfo(strPRJOB, ref strPPID, ref nCarrierCount,ref nRecipeMethod, ref nParamCount ) < 0 )
             {
                 MessageBox.Show("Failed to read prjob information.!!!");
                 return;    
@@ -413,10 +411,10 @@ namespace EZGem300CS_DLL_Test
 
             for (int i = 0; i < nParamCount; i++)
             {
-                m_gem.GetPrJobParam(strPRJOB, i, ref nParamName, ref nParamValue);
+                m_gem.GetPrJobParam(strPRJOB, i, ref strParamName, ref strParamValue);
                 // The parameter index is logged 1-based (i + 1) while GetPrJobParam is called with
                 // the 0-based i.
-                strParam = string.Format("PRJOB={0}, RecipeParameter[{1}] : Name={2}, Value={3}", strPRJOB, i + 1, nParamName, nParamValue);
+                strParam = string.Format("PRJOB={0}, RecipeParameter[{1}] : Name={2}, Value={3}", strPRJOB, i + 1, strParamName, strParamValue);
                 AddGem300Log(strParam);
             }
             if( m_gem.GetPrJobRecipeMethod(strPRJOB, ref nRecipeMethod) < 0 )
@@ -424,8 +422,7 @@ namespace EZGem300CS_DLL_Test
                 MessageBox.Show("Failed to read prjob information.!!!");
                 return;
             }
-            strContentMap = string.Format("PRJOB={0}, RecipeMethod={1}", strPRJOB, nRecipeMethod);
-            AddGem300Log(strContentMap);
+            AddGem300Log(string.Format("PRJOB={0}, RecipeMethod={1}", strPRJOB, nRecipeMethod));
         }
         public void AddGem300Log(string strLog)
         {
@@ -433,9 +430,7 @@ namespace EZGem300CS_DLL_Test
             // line, so it does not scroll on its own.
             this.Invoke((MethodInvoker)(() =>
             {
-                string strLog1 = "";
-                strLog1 = System.DateTime.Now.ToString("MM-dd HH:mm:ss");
-                listGem300Log.Items.Add(string.Format("{0} {1}", strLog1, strLog));
+                listGem300Log.Items.Add(string.Format("{0} {1}", System.DateTime.Now.ToString("MM-dd HH:mm:ss"), strLog));
                 while (listGem300Log.Items.Count > 50)
                 {
                     listGem300Log.Items.RemoveAt(0);
@@ -480,11 +475,11 @@ namespace EZGem300CS_DLL_Test
             int nCtrlJobCount = m_gem.GetCtrlJobCount();
             string strCJOB = "";
             int nPrJobCount = 0;
-            int nCtrlJobState = 0;
+            int nAutoStart = 0;
 
             for (int i = 0; i < nCtrlJobCount; i++)
             {
-                m_gem.GetCtrlJob(i, ref strCJOB, ref nPrJobCount, ref nCtrlJobState);
+                m_gem.GetCtrlJob(i, ref strCJOB, ref nPrJobCount, ref nAutoStart);
                 listCtrlJob.Items.Add(strCJOB);
             }
         }
@@ -520,11 +515,9 @@ namespace EZGem300CS_DLL_Test
                 listCtrlJob.Focus();
                 return;
             }
-            string strPRJOB = "";
-            strPRJOB = listCtrlJob.Items[nIndex].ToString();
-            // The variable is named for a process job, but it holds the control job ID taken from
-            // listCtrlJob.
-            m_gem.DeleteCtrlJob(strPRJOB);
+            string strCJOB = "";
+            strCJOB = listCtrlJob.Items[nIndex].ToString();
+            m_gem.DeleteCtrlJob(strCJOB);
         }
 
         private void btn_deleteAllCtrlJob_Click(object sender, EventArgs e)
@@ -537,12 +530,12 @@ namespace EZGem300CS_DLL_Test
         public void OnEvent_HostSetLoadPortAccessMode(int lMsgId)
         {
             int nLoadPortAccessMode = 0;
-            int nRetVal = 0;    //accept
+            int nRetVal = CAACK.OK;    //accept
             string strPortList = "";
 
             // Only the message ID is passed in; the requested access mode and the affected port
             // list are fetched from m_gem using that ID before the reply is sent.
-            int nMsgId = m_gem.GetHostSetLoadPortAccessMode(lMsgId, ref nLoadPortAccessMode, ref strPortList);
+            m_gem.GetHostSetLoadPortAccessMode(lMsgId, ref nLoadPortAccessMode, ref strPortList);
             AddGem300Log(string.Format("S3F27, LoadPort Access Mode Change. MSGID={0}", lMsgId));
             AddGem300Log(string.Format("S3F27, AccessMode={0}, PortList={1}", nLoadPortAccessMode, strPortList));
 
@@ -554,10 +547,10 @@ namespace EZGem300CS_DLL_Test
         public void OnEvent_HostSetLoadPortServiceMode(int lMsgId)
         {
             int nLoadPortServiceMode = 0;
-            int nRetVal = 0;    //accept
+            int nRetVal = CAACK.OK;    //accept
             string strPortList = "";
 
-            int nMsgId = m_gem.GetHostSetLoadPortServiceMode(lMsgId, ref nLoadPortServiceMode, ref strPortList);
+            m_gem.GetHostSetLoadPortServiceMode(lMsgId, ref nLoadPortServiceMode, ref strPortList);
             AddGem300Log( string.Format("S3F25, LoadPort Service Mode Change. MSGID={0}", lMsgId) );
             AddGem300Log(string.Format("S3F25, ServiceMode={0}, PortList={1}", nLoadPortServiceMode, strPortList));       
 
@@ -611,12 +604,12 @@ namespace EZGem300CS_DLL_Test
             // only in btn_CarrierIdRead_Click, so a fresh ID read starts the cycle again.
             if (!m_bCarrierVerifyOK && nLocalRetVal == 0 )     //nLocalRetVal:0=accept
             {
-                m_gem.SetCarrierIDStatus(nLoadPortId, strCarrierIdRead, 2);      //id verification = ok
+                m_gem.SetCarrierIDStatus(nLoadPortId, strCarrierIdRead, CARRIERID_STATE.VERIFY_OK);      //id verification = ok
                 m_bCarrierVerifyOK = true;
             }
             else if( m_bCarrierVerifyOK && nLocalRetVal == 0)
             {
-                m_gem.SetSlotMapStatus(nLoadPortId, strCarrierIdRead, 2);      //slotmap verification = ok
+                m_gem.SetSlotMapStatus(nLoadPortId, strCarrierIdRead, SLOTMAP_STATUS.VERIFY_OK);      //slotmap verification = ok
             }
         }
 
@@ -642,18 +635,17 @@ namespace EZGem300CS_DLL_Test
             strMsg = string.Format("PORT={0}, CARRIERID={1}, ContentMapCount={2}, SlotMapCount={3}", nLoadPortId, strCarrierIdRead,nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLoacalRetval = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLoacalRetval);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
 
             // Uses the same flag as ProceedWithCarrier: before the ID is confirmed a cancel marks
             // the ID as mismatch, after that it marks the slot map as mismatch.
             if (!m_bCarrierVerifyOK)
             {
-                m_gem.SetCarrierIDStatus(nLoadPortId, strCarrierIdRead, 3);      //id verification = mismatch
+                m_gem.SetCarrierIDStatus(nLoadPortId, strCarrierIdRead, CARRIERID_STATE.VERIFY_FAIL);      //id verification = mismatch
             }
             else
             {
-                m_gem.SetSlotMapStatus(nLoadPortId, strCarrierIdRead, 3);      //slotmap verification = mismatch
+                m_gem.SetSlotMapStatus(nLoadPortId, strCarrierIdRead, SLOTMAP_STATUS.VERIFY_FAIL);      //slotmap verification = mismatch
             }
         }
 
@@ -672,8 +664,7 @@ namespace EZGem300CS_DLL_Test
             strMsg = string.Format("PORT={0}, CARRIERID={1}, ContentMapCount={2}, SlotMapCount={3}", nLoadPortId, strCarrierIdRead, nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_Bind(int lMsgId)
@@ -692,8 +683,7 @@ namespace EZGem300CS_DLL_Test
                          nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CancelBind(int lMsgId)
@@ -712,8 +702,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_ReserveAtPort(int lMsgId)
@@ -732,8 +721,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CancelReservationAtPort(int lMsgId)
@@ -752,8 +740,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CancelAllCarrierOut(int lMsgId)
@@ -772,8 +759,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CancelCarrierNotification(int lMsgId)
@@ -792,8 +778,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CancelCarrierOut(int lMsgId)
@@ -812,8 +797,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CarrierIn(int lMsgId)
@@ -832,8 +816,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CarrierNotification(int lMsgId)
@@ -852,8 +835,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CarrierOut(int lMsgId)
@@ -872,8 +854,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_CarrierRelease(int lMsgId)
@@ -892,8 +873,7 @@ namespace EZGem300CS_DLL_Test
                                     nContentMapCarrierCount, nSlotMapCarrierCount);
             AddGem300Log(strMsg);
 
-            int nLocalRetVal = 0;
-            m_gem.ReplyCarrierAction(lMsgId, nLocalRetVal);
+            m_gem.ReplyCarrierAction(lMsgId, CAACK.OK);
         }
 
         public void OnEvent_HostSetPrJobCreate(int lMsgId)
@@ -1011,15 +991,15 @@ namespace EZGem300CS_DLL_Test
             cb_PrjobCarrierID.Items.Clear();
             int nPrJobCount = m_gem.GetPrJobCount();
             string strPRJOB = "";
-            string strCID = "";
-            int nPRState = 0;
-            int nPRParamCount = 0;
-            int nPrRecipeMethod = 0;
+            string strPPID = "";
+            int nCarrierCount = 0;
+            int nAutoStart = 0;
+            int nParamCount = 0;
             // The count is asked for again on every pass, so if it changes during the loop the
             // list follows that change; nPrJobCount above is not used.
             for (int j = 0; j < m_gem.GetPrJobCount(); j++)
             {
-                m_gem.GetPrJob(j, ref strPRJOB, ref strCID, ref nPRState, ref nPRParamCount, ref nPrRecipeMethod);
+                m_gem.GetPrJob(j, ref strPRJOB, ref strPPID, ref nCarrierCount, ref nAutoStart, ref nParamCount);
                 listPRJob.Items.Add(strPRJOB);
             }  
         }

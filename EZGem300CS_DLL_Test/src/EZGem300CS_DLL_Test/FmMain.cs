@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using GEM300DEFINE;
 
 namespace EZGem300CS_DLL_Test
 {
@@ -272,28 +273,28 @@ namespace EZGem300CS_DLL_Test
 
             switch (nEventId)
             {
-                case 1:
+                case EZGEM_EVENT.CONNECTED:
                     AddLog("[EVENT] CONNECTED");
                     txtConnection.Text = "CONNECTED";
                     break;
 
-                case 2:
+                case EZGEM_EVENT.DISCONNECTED:
                     AddLog("[EVENT] NOT CONNECTED");
                     txtConnection.Text = "NOT CONNECTED";
                     txtControlState.Text = "NOT COMMUNICATING";
                     break;
 
-                case 401:
+                case EZGEM_EVENT.MSG_IN:
                     // lParam packs the stream and function as stream * 1000 + function. For
                     // example, 6011 logs as S6F11.
                     AddLog("(MSG<<) S" + (lParam / 1000).ToString() + "F" + (lParam % 1000).ToString());
                     break;
 
-                case 402:
+                case EZGEM_EVENT.MSG_OUT:
                     AddLog("(MSG>>) S" + (lParam / 1000).ToString() + "F" + (lParam % 1000).ToString());
                     break;
 
-                case 1001:
+                case EZGEM_EVENT.CONTROL_HOSTOFFLINE:
                     AddLog("[EVENT] CONTROL STATE = HOST OFFLINE");
                     txtControlState.Text = "HOST OFFLINE";
                     // The control-state SVID 2001 uses 1, 2 and 3 for offline, online local and
@@ -303,7 +304,7 @@ namespace EZGem300CS_DLL_Test
                     m_gem.SendEventReport(1001);
                     break;
 
-                case 1002:
+                case EZGEM_EVENT.CONTROL_ONLINE_LOCAL:
                     AddLog("[EVENT] CONTROL STATE = ONLINE_LOCAL");
                     txtControlState.Text = "ONLINE LOCAL";
                     m_gem.SetSVIDValue(2001, "2");
@@ -316,7 +317,7 @@ namespace EZGem300CS_DLL_Test
                     btn_SlotMapVerifyNG.Enabled = true;
                     break;
                     
-                case 1003:
+                case EZGEM_EVENT.CONTROL_ONLINE_REMOTE:
                     AddLog("[EVENT] CONTROL STATE = ONLINE_REMOTE");
                     txtControlState.Text = "ONLINE REMOTE";
                     m_gem.SetSVIDValue(2001, "3");
@@ -327,27 +328,27 @@ namespace EZGem300CS_DLL_Test
                     btn_SlotMapVerifyNG.Enabled = false;
                     break;
 
-                case 1010:
+                case EZGEM_EVENT.COMM_ESTABLISHED:
                     txtControlState.Text = "COMMUNICATING";
                     break;
 
-                case 1030:
+                case EZGEM_EVENT.HOST_COMMAND:
                     OnRemoteCommand(lParam);
                     break;
 
-                case 1015:
+                case EZGEM_EVENT.HOST_SENT_NEWECV:
                     OnHostSentECV(lParam);
                     break;
 
-                case 1050:
+                case EZGEM_EVENT.TERMMSG:
                     OnTerminalMsg(lParam);
                     break;
 
-                case 1040:
+                case EZGEM_EVENT.SPOOL_UPDATED:
                     AddLog("[EVENT] SPOOL UPDATED. SPOOL=" + m_gem.GetSpoolCount().ToString());
                     break;
 
-                case 1041:
+                case EZGEM_EVENT.SPOOL_FULL:
                     AddLog("[EVENT] SPOOL FULL.  SPOOL=" + m_gem.GetSpoolCount().ToString());
                     // SPOOL 시작 시간과 SPOOL FULL 시간을 조회 한다.
                     string szStartTime = "", szFullTime = "";
@@ -356,7 +357,7 @@ namespace EZGem300CS_DLL_Test
                     AddLog("START=" + szStartTime + " , FULL=" + szFullTime);
                     break;
 
-                case 1021:
+                case EZGEM_EVENT.TRACE_STARTED:
                     AddLog(string.Format("TraceStarted. TRID={0}", lParam));
 
                     // 조회한 Trace 정보가 기존에 등록한 Trace 정보와 동일한지 확인
@@ -368,7 +369,7 @@ namespace EZGem300CS_DLL_Test
                     AddLog(string.Format("GetTraceInfo={0} : {1},{2},{{{3}}},{4}", nResult, nDSPer, nTotSmpl, szRptIDs, szSvIDs));
                     break;
 
-                case 1022:
+                case EZGEM_EVENT.TRACE_STOPPED:
                     AddLog(string.Format("TraceStopped. TRID={0}", lParam));
 
                     // 조회한 Trace 정보가 기존에 등록한 Trace 정보와 동일한지 확인
@@ -384,169 +385,165 @@ namespace EZGem300CS_DLL_Test
         {
             // The same lParam is handed to the OnEvent_ handlers under this name. It is not split
             // into port and state for them.
-            int nReportId = lParam;
+            int lMsgId = lParam;
 
             switch (nEventID)
             {
-                case 1301:
+                case EZGEM_EVENT300.CMS_TRANSFER_STATE_CHANGE:
                     // Here lParam packs the port and state as port * 1000 + state. For example,
                     // 2003 logs as Port=2, State=3. The same split is used by every port-related
                     // case below.
                     AddGem300Log(string.Format("Transfer State Changed.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1311:
+                case EZGEM_EVENT300.CMS_RESERVATION_STATE_CHANGE:
                     AddGem300Log(string.Format("Port-Carrier Reservation State Changed.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1321:
+                case EZGEM_EVENT300.CMS_CARRIERACCESS_STATE_CHANGE:
                     AddGem300Log(string.Format("Carrier Access State Changed.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1331:
+                case EZGEM_EVENT300.CMS_ASSOCIATION_STATE_CHANGE:
                     AddGem300Log(string.Format("Association State Changed.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1421:
+                case EZGEM_EVENT300.CMS_CARRIER_DELETED:
                     AddGem300Log(string.Format("Carrier ID Deleted.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1401:
+                case EZGEM_EVENT300.CMS_CARRIERID_STATE_CHANGE:
                     AddGem300Log(string.Format("Carrier ID State Changed.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1411:
+                case EZGEM_EVENT300.CMS_CARRIERID_VERIFY_OK:
                     AddGem300Log(string.Format("Carrier ID Verification OK.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1412:
+                case EZGEM_EVENT300.CMS_CARRIERID_VERIFY_FAILED:
                     AddGem300Log(string.Format("Carrier ID Verification FAILED.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1501:
+                case EZGEM_EVENT300.CMS_SLOTMAP_STATE_CHANGE:
                     AddGem300Log(string.Format("SlotMap State Changed.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1511:
+                case EZGEM_EVENT300.CMS_SLOTMAP_VERIFY_OK:
                     AddGem300Log(string.Format("SlotMap Verification OK.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
 
-                case 1512:
+                case EZGEM_EVENT300.CMS_SLOTMAP_VERIFY_FAILED:
                     AddGem300Log(string.Format("SlotMap Verification FAILED.  Port={0}, State={1}", lParam / 1000, lParam % 1000));
                     break;
-                case 1809:
+                case EZGEM_EVENT300.PJM_EQ_CREATE_PRJOB:
                     // Host samples Material;
                     AddGem300Log(string.Format("EQ create PrJob"));
                     break;
-                case 1909:
+                case EZGEM_EVENT300.CJM_EQ_CREATE_CONTROLJOB:
                      //Host samples Material;
                     AddGem300Log(string.Format("EQ create CtrlJob"));
                     break;
-                case 1701:
-                    OnEvent_HostSetLoadPortAccessMode(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_SET_ACCESSMODE_CHANGE:
+                    OnEvent_HostSetLoadPortAccessMode(lMsgId);
                     break;
-                case 1702:
-                    OnEvent_HostSetLoadPortServiceMode(nReportId);
-                    break;
-
-                case 1601:
-                    OnEvent_ProceedWithCarrier(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_SET_PORTSERVICE_CHANGE:
+                    OnEvent_HostSetLoadPortServiceMode(lMsgId);
                     break;
 
-                case 1602:
-                    OnEvent_CancelCarrier(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_PROCEED_WITH_CARRIER:
+                    OnEvent_ProceedWithCarrier(lMsgId);
                     break;
 
-                case 1603:
-                    OnEvent_CancelCarrierAtPort(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CANCEL_CARRIER:
+                    OnEvent_CancelCarrier(lMsgId);
+                    break;
+
+                case EZGEM_EVENT300.CMS_HOST_CANCEL_CARRIER_AT_PORT:
+                    OnEvent_CancelCarrierAtPort(lMsgId);
                     break;                    
-                case 1604:
-                    OnEvent_Bind(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_BIND:
+                    OnEvent_Bind(lMsgId);
                     break;
 
-                case 1605:
-                    OnEvent_CancelBind(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CANCELBIND:
+                    OnEvent_CancelBind(lMsgId);
                     break;
 
-                case 1606:
-                    OnEvent_ReserveAtPort(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_RESERVEATPORT:
+                    OnEvent_ReserveAtPort(lMsgId);
                     break;
 
-                case 1607:
-                    OnEvent_CancelReservationAtPort(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CANCEL_RESERVATIONATPORT:
+                    OnEvent_CancelReservationAtPort(lMsgId);
                     break;
 
-                case 1608:
-                    OnEvent_CancelAllCarrierOut(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CANCEL_ALLCARRIEROUT:
+                    OnEvent_CancelAllCarrierOut(lMsgId);
                     break;
 
-                case 1609:
-                    OnEvent_CancelCarrierNotification(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CANCEL_CARRIER_NOTIFICATION:
+                    OnEvent_CancelCarrierNotification(lMsgId);
                     break;
 
-                case 1610:
-                    OnEvent_CancelCarrierOut(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CANCEL_CARRIER_OUT:
+                    OnEvent_CancelCarrierOut(lMsgId);
                     break;
 
-                case 1611:
-                    OnEvent_CarrierIn(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CARRIER_IN:
+                    OnEvent_CarrierIn(lMsgId);
                     break;
 
-                case 1612:
-                    OnEvent_CarrierNotification(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CARRIER_NOTIFICATION:
+                    OnEvent_CarrierNotification(lMsgId);
                     break;
 
-                case 1613:
-                    OnEvent_CarrierOut(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CARRIER_OUT:
+                    OnEvent_CarrierOut(lMsgId);
                     break;
 
-                case 1614:
-                    OnEvent_CarrierRelease(nReportId);
+                case EZGEM_EVENT300.CMS_HOST_CARRIER_RELEASE:
+                    OnEvent_CarrierRelease(lMsgId);
                     break;
 
-                case 1801:
-                    OnEvent_HostSetPrJobCreate(nReportId);
+                case EZGEM_EVENT300.PJM_HOST_SET_PRJOB_CREATE:
+                    OnEvent_HostSetPrJobCreate(lMsgId);
                     break;
-                case 1802:
-                    OnEvent_HostSetPrJobDeque(nReportId);
-                    break;
-
-                case 1803:
-                    OnEvent_HostSetPrJobParamValue(nReportId);
+                case EZGEM_EVENT300.PJM_HOST_SET_PRJOB_DEQUE:
+                    OnEvent_HostSetPrJobDeque(lMsgId);
                     break;
 
-                case 1804:
-                    OnEvent_HostSetPrJobStartMethod(nReportId);
+                case EZGEM_EVENT300.PJM_HOST_SET_PRJOB_RECIPE_VAL:
+                    OnEvent_HostSetPrJobParamValue(lMsgId);
                     break;
 
-                case 1805:
-                    OnEvent_PrJobCommand(nReportId);
+                case EZGEM_EVENT300.PJM_HOST_SET_PRJOB_STARTMETHOD:
+                    OnEvent_HostSetPrJobStartMethod(lMsgId);
                     break;
 
-                case 1901: // for test
-                    OnEvent_HostSetControlJobCreate(nReportId);
+                case EZGEM_EVENT300.PJM_HOST_SET_PRJOB_COMMAND:
+                    OnEvent_PrJobCommand(lMsgId);
                     break;
 
-                case 1905: // for test
-                    OnEvent_CtrlJobCommand(nReportId);
+                case EZGEM_EVENT300.CJM_HOST_SET_CONTROLJOB_CREATE: // for test
+                    OnEvent_HostSetControlJobCreate(lMsgId);
                     break;
 
-                case 1902: // for test
-                    string szMsg = "";
+                case EZGEM_EVENT300.CJM_HOST_SET_CTRLJOB_COMMAND: // for test
+                    OnEvent_CtrlJobCommand(lMsgId);
+                    break;
 
+                case EZGEM_EVENT300.CJM_HOST_SET_CONTROLJOB_DELETE: // for test
                     // The count is read after the deletion event arrives, so it shows the jobs
                     // that remain.
-                    szMsg = string.Format("Control Job Deleted.  CJobCount={0}", m_gem.GetCtrlJobCount());
-
-                    AddGem300Log(szMsg);
+                    AddGem300Log(string.Format("Control Job Deleted.  CJobCount={0}", m_gem.GetCtrlJobCount()));
                     break;
 
-                case 2001:
-                case 2002:
-                case 2003:
-                case 2004:
+                case EZGEM_EVENT300.STS_HOST_SET_SUBST_CREATE:
+                case EZGEM_EVENT300.STS_HOST_SET_SUBST_DELETE:
+                case EZGEM_EVENT300.STS_HOST_SET_PROCEED_SUBST:
+                case EZGEM_EVENT300.STS_HOST_SET_CANCEL_SUBST:
                     // sample
-                    OnEvent_HostSetSubstAction(nReportId);
+                    OnEvent_HostSetSubstAction(lMsgId);
                     break;
 
             }
