@@ -15,16 +15,16 @@ namespace EZGem300CS_DLL_Test
 				MessageBox.Show("Select a substrate(ComboBox) to Set State");
 				comboSubstID.Focus(); return;
 			}
-			string szSubstID = (string)(comboSubstID.SelectedItem.ToString());
+			string szSubstID = comboSubstID.SelectedItem.ToString();
 
 			if (comboSubstReadResult.SelectedIndex < 0)
 			{
 				MessageBox.Show("Select a ID Reading Result(ComboBox) to Set State");
 				comboSubstReadResult.Focus(); return;
 			}
-			string sz_subst_id = (string)tb_SubstIDRead.Text;
-			int i_result = (int)comboSubstReadResult.SelectedIndex;
-			int nret = m_gem.SetSubstIDRead(szSubstID, sz_subst_id, i_result);
+			string szReadID = tb_SubstIDRead.Text;
+			int i_result = comboSubstReadResult.SelectedIndex;
+			int nret = m_gem.SetSubstIDRead(szSubstID, szReadID, i_result);
 			AddGem300Log(String.Format("GEM.SetSubstIDRead ->  Result={0}", nret));
 		}
 
@@ -224,10 +224,9 @@ namespace EZGem300CS_DLL_Test
 				szVal = string.Format("Val_{0}", i + 1);
 				// Only calls returning 0 are counted as added, so the message reports successes
 				// out of the 20 attempts.
-				if ((int)(m_gem.AddPrJobParam(szPRJob, szName, szVal)) == 0) count++;
+				if (m_gem.AddPrJobParam(szPRJob, szName, szVal) == 0) count++;
 			}
-			szName = string.Format("{0} parameter added !!!", count);
-			MessageBox.Show(szName);
+			MessageBox.Show(string.Format("{0} parameter added !!!", count));
 		}
 
 		private void timerCMS_Tick(object sender, EventArgs e)
@@ -236,16 +235,16 @@ namespace EZGem300CS_DLL_Test
 
 			// Only two load ports are polled; the library numbers ports from 1, while grid rows
 			// start at 0.
-			for (int portNo = 0; portNo < 2; portNo++)
+			for (int portNo = 0; portNo < GEM300DEFINE.Constants.MAX_LOADPORT; portNo++)
 			{
 				string szCarrierID = "";
-				string szCarrierType = "";
-				int nAvailableStates = 0;
+				string szLocationID = "";
+				int nAccessMode = 0;
 				int nTransferState = 0;
 				int nReservationState = 0;
 				int nAssocationState = 0;
 
-				int nret = this.m_gem.GetLoadPortInfo(portNo + 1, ref szCarrierType, ref szCarrierID, ref nAvailableStates, ref nTransferState, ref nReservationState, ref nAssocationState);
+				int nret = this.m_gem.GetLoadPortInfo(portNo + 1, ref szLocationID, ref szCarrierID, ref nAccessMode, ref nTransferState, ref nReservationState, ref nAssocationState);
 
 				if (nret == 0)
 				{
@@ -254,9 +253,9 @@ namespace EZGem300CS_DLL_Test
 					if (szCarrierID != "") 
 						carrierList.Add(szCarrierID);
 					this.gridLoadPort.Rows[portNo].Cells[0].Value = (portNo + 1).ToString();
-					this.gridLoadPort.Rows[portNo].Cells[1].Value = szCarrierType;
+					this.gridLoadPort.Rows[portNo].Cells[1].Value = szLocationID;
 					this.gridLoadPort.Rows[portNo].Cells[2].Value = szCarrierID;
-					this.gridLoadPort.Rows[portNo].Cells[3].Value = (nAvailableStates == 0) ? ("Manual"):("Auto");
+					this.gridLoadPort.Rows[portNo].Cells[3].Value = (nAccessMode == 0) ? ("Manual"):("Auto");
 					// The state codes are used directly as indexes into the name tables, so a code
 					// outside a table's range throws inside the timer.
 					this.gridLoadPort.Rows[portNo].Cells[4].Value = GEM300DEFINE.CARRIER_TRANSFERSTATE_NAME.Name[nTransferState];
@@ -282,13 +281,13 @@ namespace EZGem300CS_DLL_Test
 				{
 
 					string szCarrierLoc = "";
-					string szIDReader = "";
-					string AccessStatus = "";
+					string szUsage = "";
+					string szSlotMap = "";
 					int IDStatus = 0;
-					int SubstRStatus = 0;
+					int nSlotMapStatus = 0;
 					int CarrierAccess = 0;
 					
-					int nReadCode = this.m_gem.GetCarrierInfo(carrierList[i], ref szCarrierLoc, ref IDStatus, ref SubstRStatus, ref CarrierAccess, ref AccessStatus, ref szIDReader);
+					int nReadCode = this.m_gem.GetCarrierInfo(carrierList[i], ref szCarrierLoc, ref IDStatus, ref nSlotMapStatus, ref CarrierAccess, ref szSlotMap, ref szUsage);
 					if (nReadCode == 0)
 					{
 						this.gridCarrier.Rows[i].Cells[0].Value = carrierList[i];
@@ -296,10 +295,10 @@ namespace EZGem300CS_DLL_Test
 						this.gridCarrier.Rows[i].Cells[2].Value = GEM300DEFINE.CARRIER_IDSTATE_NAME.Name[IDStatus];
 						// The substrate-reading status is also looked up in the ID-state name
 						// table.
-						this.gridCarrier.Rows[i].Cells[3].Value = GEM300DEFINE.CARRIER_IDSTATE_NAME.Name[SubstRStatus];
+						this.gridCarrier.Rows[i].Cells[3].Value = GEM300DEFINE.CARRIER_IDSTATE_NAME.Name[nSlotMapStatus];
 						this.gridCarrier.Rows[i].Cells[4].Value = GEM300DEFINE.CARRIER_ACCESSING_NAME.Name[CarrierAccess];
-						this.gridCarrier.Rows[i].Cells[5].Value = AccessStatus;
-						this.gridCarrier.Rows[i].Cells[6].Value = szIDReader;
+						this.gridCarrier.Rows[i].Cells[5].Value = szSlotMap;
+						this.gridCarrier.Rows[i].Cells[6].Value = szUsage;
 					}
 				}
 			}
@@ -320,7 +319,7 @@ namespace EZGem300CS_DLL_Test
 				AddGem300Log("Reading slot information ... (1~25)");
 				// Slots are queried as 1 to 25; slots whose call fails are skipped without
 				// logging.
-				for (int i = 0; i < 25; i++)
+				for (int i = 0; i < GEM300DEFINE.Constants.MAX_SLOT; i++)
 				{
 					int nSlotState = 0;
 					string szSlotReader = "";

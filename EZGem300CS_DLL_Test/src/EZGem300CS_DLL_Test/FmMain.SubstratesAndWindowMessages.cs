@@ -70,8 +70,8 @@ namespace EZGem300CS_DLL_Test
         {
             {
                 string strCtrlJobID = "";
-                int PRJOBCOMMAND = 0;
-                long nResult = m_gem.GetCtrlJobCommand(lMsgId, ref strCtrlJobID, ref PRJOBCOMMAND);
+                int nCtrlJobCommand = 0;
+                long nResult = m_gem.GetCtrlJobCommand(lMsgId, ref strCtrlJobID, ref nCtrlJobCommand);
 
                 if (nResult < 0)
                     return;
@@ -81,7 +81,7 @@ namespace EZGem300CS_DLL_Test
                 strLogMsg = string.Format("S16F27, HOSE->EQ : CTRLJOBCOMMAND,  MSGID={0}", lMsgId);
                 AddGem300Log(strLogMsg);
 
-                strLogMsg = string.Format("CTRLJOBID={0},  COMMAND={1}", strCtrlJobID , PRJOBCOMMAND);
+                strLogMsg = string.Format("CTRLJOBID={0},  COMMAND={1}", strCtrlJobID , nCtrlJobCommand);
                 AddGem300Log(strLogMsg);
                 
                 //START	Start The PrJob (prJobID ).					
@@ -146,9 +146,8 @@ namespace EZGem300CS_DLL_Test
             if (iSelect < 0)
                 return;
 
-            string strString = "";
+            string strPrJobID = "";
             string strCtrlJobID = "";
-            string strLogMsg = "";
 
             strCtrlJobID = listCtrlJob.Items[iSelect].ToString();
             int nPrJobCount = 0;
@@ -168,15 +167,14 @@ namespace EZGem300CS_DLL_Test
                     tb_CtrlJobAutoStart.Text = "FALSE";
 
                 m_gem.GetCtrlJobState(strCtrlJobID, ref iState);
-                strLogMsg = String.Format("{0}", iState);
-                tb_CtrlJobState.Text = strLogMsg;
+                tb_CtrlJobState.Text = String.Format("{0}", iState);
 
                 listPrJobInCtrlJob.Items.Clear();
                 for (int i = 0; i < nPrJobCount; i++)
                 {
-                    m_gem.GetPrJobInCtrlJob(strCtrlJobID, i, ref strString);
+                    m_gem.GetPrJobInCtrlJob(strCtrlJobID, i, ref strPrJobID);
               
-                    listPrJobInCtrlJob.Items.Add(strString);
+                    listPrJobInCtrlJob.Items.Add(strPrJobID);
                 }
                     
             }
@@ -215,7 +213,7 @@ namespace EZGem300CS_DLL_Test
                 else
                     tb_autostart.Text = "FALSE";
 
-                string strString = "";
+                string strCarrierItem = "";
                 string strCarrierID = "";
                 string strSlotMap = "";
 
@@ -224,8 +222,8 @@ namespace EZGem300CS_DLL_Test
                 {
                     m_gem.GetPrJobCarrier(strPRJobID, i, ref strCarrierID, ref strSlotMap);
 
-                    strString = string.Format("{0} [Slot={1}]", strCarrierID, strSlotMap);
-                    cb_PrjobCarrierID.Items.Add(strString);
+                    strCarrierItem = string.Format("{0} [Slot={1}]", strCarrierID, strSlotMap);
+                    cb_PrjobCarrierID.Items.Add(strCarrierItem);
                     
                 }
 
@@ -256,7 +254,7 @@ namespace EZGem300CS_DLL_Test
             if (m_radioLoadPort2.Checked)
                 nLPNumber = 2;
 
-            m_gem.SetTransferState(nLPNumber, 4);
+            m_gem.SetTransferState(nLPNumber, GEM300DEFINE.TRANSFER_STATE.READY_TO_UNLOAD);
         }
         
         //------------------------------------------------------------
@@ -288,7 +286,7 @@ namespace EZGem300CS_DLL_Test
                 nLPNumber = 2;
 
 
-            m_gem.SetTransferState(nLPNumber, 5);
+            m_gem.SetTransferState(nLPNumber, GEM300DEFINE.TRANSFER_STATE.TRANSFER_BLOCKED);
         }
         //------------------------------------------------------------
 
@@ -301,7 +299,7 @@ namespace EZGem300CS_DLL_Test
             if (m_radioLoadPort2.Checked)
                 nLPNumber = 2;
 
-            m_gem.SetCarrierAccessState(nLPNumber, 0, tb_carrierid.Text);
+            m_gem.SetCarrierAccessState(nLPNumber, GEM300DEFINE.CARRIER_ACCESSING_STATE.NOT_ACCESS, tb_carrierid.Text);
             m_gem.SetCarrierRemoved(nLPNumber);
         }
         
@@ -327,7 +325,7 @@ namespace EZGem300CS_DLL_Test
             if (m_radioLoadPort2.Checked)
                 nLPNumber = 2;
 
-            m_gem.SetTransferState(nLPNumber, 2);
+            m_gem.SetTransferState(nLPNumber, GEM300DEFINE.TRANSFER_STATE.INSERVICE);
         }
 
         private void button5_Click(object sender, EventArgs e)
@@ -368,8 +366,8 @@ namespace EZGem300CS_DLL_Test
                 tb_CtrlJobState.Focus();
                 return;
             }
-            if (nCtrlJobState > 5)
-                nCtrlJobState = 255;
+            if (nCtrlJobState > GEM300DEFINE.CTRLJOB_STATE.COMPLETED)
+                nCtrlJobState = GEM300DEFINE.CTRLJOB_STATE.NOSTATE;
 
             m_gem.SetCtrlJobState(strCtrlJobID, nCtrlJobState);
         
@@ -491,8 +489,8 @@ namespace EZGem300CS_DLL_Test
                     string strCarrierId ="";
                     string strSlotMap="";
                    strPrJobId = "1111";
-                    int nSlot = 7;
-                  int nret1 =  m_gem.GetPrJobCarrier(strPrJobId, nSlot, ref strCarrierId, ref strSlotMap);
+                    int nCarrierIndex = 7;
+                  int nret1 =  m_gem.GetPrJobCarrier(strPrJobId, nCarrierIndex, ref strCarrierId, ref strSlotMap);
                   string strLog2 = string.Format("PrJob={0},strCarrierId ={1}, strSlotMap={2}", strPrJobId, strCarrierId, strSlotMap);
                     AddGem300Log(strLog2);
                 }
@@ -524,9 +522,9 @@ namespace EZGem300CS_DLL_Test
 
                 string strCarrier = "";
                 string strSlotMap = "";
-                int nSlot =7;
+                int nCarrierIndex =7;
 
-                int nret = m_gem.GetPrJobCarrier(strPrJobId, nSlot, ref strCarrier, ref strSlotMap);
+                int nret = m_gem.GetPrJobCarrier(strPrJobId, nCarrierIndex, ref strCarrier, ref strSlotMap);
                 nret = m_gem.GetPrJobInfo(strPrJobId, ref strPPID, ref nCarrierCount, ref nAutoStart, ref nProcessingCtrl);
                 string strLog2 = string.Format("PrJob={0},strCarrierId ={1}, strSlotMap={2}", strPrJobId, strCarrier, strSlotMap);
                 AddGem300Log(strLog2);
@@ -568,8 +566,8 @@ namespace EZGem300CS_DLL_Test
                     string strCarrierId = "";
                     string strSlotMap = "";
                     strPrJobId = "1111";
-                    int nSlot = 7;
-                    int nret1 = m_gem.GetPrJobCarrier(strPrJobId, nSlot, ref strCarrierId, ref strSlotMap);
+                    int nCarrierIndex = 7;
+                    int nret1 = m_gem.GetPrJobCarrier(strPrJobId, nCarrierIndex, ref strCarrierId, ref strSlotMap);
                    
                     string strLog2 = string.Format("PrJob={0},strCarrierId ={1}, strSlotMap={2}", strPrJobId, strCarrierId, strSlotMap);
                     AddGem300Log(strLog2);
@@ -604,17 +602,16 @@ namespace EZGem300CS_DLL_Test
                     System.Runtime.InteropServices.Marshal.Copy(lpData, bytes, 0, bytes.Length);
                     
 
-                    DATA_SEND pData = new DATA_SEND();
-                    pData = (DATA_SEND)Utility.ByteToObject(bytes);
-                    if (pData.nType == 1001)
+                    DATA_SEND pData = (DATA_SEND)Utility.ByteToObject(bytes);
+                    if (pData.nType == GEM300DEFINE.ITEM_TYPE.SVID)
                     {
                         m_gem.SetSVIDValue(pData.nID, pData.strValue);
                     }
-                    else if (pData.nType == 1002)
+                    else if (pData.nType == GEM300DEFINE.ITEM_TYPE.CEID)
                     {
                         m_gem.SendEventReport(pData.nID);
                     }
-                    else if (pData.nType == 1004)
+                    else if (pData.nType == GEM300DEFINE.ITEM_TYPE.ALARMOCCUR)
                     {
                         m_gem.SendAlarmReport(pData.nID, (short)(128 + m_gem.GetAlarmCode(pData.nID))); // Alarm Set
 
@@ -632,7 +629,7 @@ namespace EZGem300CS_DLL_Test
                         string strAlarmText = m_gem.GetAlarmText(pData.nID);
                         AddLog("AlarmText=" + strAlarmText);
                     }
-                    else if (pData.nType == 1005)
+                    else if (pData.nType == GEM300DEFINE.ITEM_TYPE.ALARMRESET)
                     {
                         m_gem.SendAlarmReport(pData.nID, (short)0); // Alarm Cleared
 
@@ -668,7 +665,7 @@ namespace EZGem300CS_DLL_Test
         public void SetVID(int vid, string value)
         {
             DATA_SEND pData = new DATA_SEND();
-            pData.nType = 1001;
+            pData.nType = GEM300DEFINE.ITEM_TYPE.SVID;
             pData.nID = vid;
             pData.strValue = value;
 
@@ -681,7 +678,7 @@ namespace EZGem300CS_DLL_Test
         public void SendEvent(int ceid)
         {
             DATA_SEND pData = new DATA_SEND();
-            pData.nType = 1002;
+            pData.nType = GEM300DEFINE.ITEM_TYPE.CEID;
             pData.nID = ceid;
             pData.strValue = string.Empty;
 
@@ -694,9 +691,6 @@ namespace EZGem300CS_DLL_Test
 
         public void SendMessageToWndProc(byte[] pData)
         {
-            string strClassName = "";
-            strClassName = this.Text;
-
             IntPtr winHandle = this.Handle;
             IntPtr destCopyDataStruct = Marshal.AllocHGlobal((IntPtr.Size * 3) + (pData.Length));
             Marshal.WriteIntPtr(destCopyDataStruct, 0, IntPtr.Zero);
@@ -715,15 +709,15 @@ namespace EZGem300CS_DLL_Test
             
             // get and view all location..
             int nLocCount = m_gem.GetSubstLocCount();
-            string strSubstLocationID = "", strSubstCount="", strOccupiedState="", strSubstID="";
+            string strSubstLocationID = "", strLocSubstID="", strOccupiedState="", strSubstID="";
             int nSubstCount = 0, nRet = 0;
             for(int i=0; i < nLocCount;i++)
             {
-                nRet = m_gem.GetSubstLocation(i, ref strSubstLocationID, ref strSubstCount, ref nSubstCount);
+                nRet = m_gem.GetSubstLocation(i, ref strSubstLocationID, ref strLocSubstID, ref nSubstCount);
                 strOccupiedState = (nSubstCount == 0) ? "Unoccupied" : "Occupied";
                 if (nRet == 0) // only success... (1130 DLL or later)
                 {
-                    listLocation.Items.Add(string.Format("{0,-10}{1,-15}{2,-15}", strSubstLocationID, strSubstCount, strOccupiedState));
+                    listLocation.Items.Add(string.Format("{0,-10}{1,-15}{2,-15}", strSubstLocationID, strLocSubstID, strOccupiedState));
                 }
             }
             
@@ -815,7 +809,7 @@ namespace EZGem300CS_DLL_Test
         private void btn_BatchMove1_Click(object sender, EventArgs e)
         {
             int nRet = 0;
-            string strTask = "";
+            string strSubstIDs = "";
             string strSubstID = "";
             string strSubstLocation = "";
             int nSubstCount = m_gem.GetSubstrateCount();
@@ -824,19 +818,19 @@ namespace EZGem300CS_DLL_Test
                 nRet = m_gem.GetSubstrate(i, ref strSubstID, ref strSubstLocation);
                 if (nRet == 0)
                 {
-                    strTask += strSubstID;
-                    if (i < m_gem.GetSubstrateCount() - 1) strTask += ",";
+                    strSubstIDs += strSubstID;
+                    if (i < m_gem.GetSubstrateCount() - 1) strSubstIDs += ",";
                 }
             }
 
-            if (strTask == "")
+            if (strSubstIDs == "")
             {
                 MessageBox.Show("No substrate to move !!!");
                 return;
             }
 
          
-            nRet = m_gem.SetSubstBatchMove(nSubstCount, strTask, "BATCH_1", 1, 0);
+            nRet = m_gem.SetSubstBatchMove(nSubstCount, strSubstIDs, "BATCH_1", GEM300DEFINE.STS_STATE.AT_WORK, 0);
             AddGem300Log(string.Format("GEM.SetSubstBatchMove() ->  Result = {0}", nRet));
         }
 
@@ -887,7 +881,7 @@ namespace EZGem300CS_DLL_Test
         private void btn_BatchMove2_Click(object sender, EventArgs e)
         {
             int nRet = 0;
-            string strTask = "";
+            string strSubstIDs = "";
             string strSubstID = "";
             string strSubstLocation = "";
             int nSubstCount = m_gem.GetSubstrateCount();
@@ -896,19 +890,19 @@ namespace EZGem300CS_DLL_Test
                 nRet = m_gem.GetSubstrate(i, ref strSubstID, ref strSubstLocation);
                 if (nRet == 0)
                 {
-                    strTask += strSubstID;
-                    if (i < m_gem.GetSubstrateCount() - 1) strTask += ",";
+                    strSubstIDs += strSubstID;
+                    if (i < m_gem.GetSubstrateCount() - 1) strSubstIDs += ",";
                 }
             }
 
-            if (strTask == "")
+            if (strSubstIDs == "")
             {
                 MessageBox.Show("No substrate to move !!!");
                 return;
             }
 
 
-            nRet = m_gem.SetSubstBatchMove(nSubstCount, strTask, "BATCH_2", 1, 0);
+            nRet = m_gem.SetSubstBatchMove(nSubstCount, strSubstIDs, "BATCH_2", GEM300DEFINE.STS_STATE.AT_WORK, 0);
             AddGem300Log(string.Format("GEM.SetSubstBatchMove() ->  Result = {0}", nRet));
         }
 
