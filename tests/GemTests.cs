@@ -6,7 +6,7 @@ using Xunit;
 
 namespace EZGem300CS.Tests
 {
-	// GEM services (issue 4): the library side of JOBS 5-11, 23 and 24, with ezhost as the host.
+	// GEM services: the library side of JOBS 5-11, 23 and 24, with ezhost as the host.
 	public class GemTests
 	{
 		static void Setup(CEZGem300Lib g)

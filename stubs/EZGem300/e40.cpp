@@ -78,10 +78,10 @@ static void hostJob(CEZGem300 *g, const std::vector<Item> &v, size_t k, RQ &r) {
 		j.id = v[k].text();
 		for (auto &c : v[k + 2].list)
 			if (c.fmt == F_L && c.list.size() >= 1) j.carriers.push_back({c.list[0].text(), c.list.size() > 1 ? flat(c.list[1]) : ""});
-		const Item &rc = v[k + 3];
-		if (auto x = at(rc, 0)) j.recipeMethod = (int)x->i();
-		if (auto x = at(rc, 1)) j.ppid = x->text();
-		if (auto x = at(rc, 2))
+		const Item &recipe = v[k + 3];
+		if (auto x = at(recipe, 0)) j.recipeMethod = (int)x->i();
+		if (auto x = at(recipe, 1)) j.ppid = x->text();
+		if (auto x = at(recipe, 2))
 			for (auto &pr : x->list) if (pr.fmt == F_L && pr.list.size() >= 2) j.params.push_back({pr.list[0].text(), flat(pr.list[1])});
 		j.autostart = v[k + 4].count() && v[k + 4].i() ? 1 : 0;
 	}
